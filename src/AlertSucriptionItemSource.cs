@@ -1,0 +1,27 @@
+using Abp.UI.Inputs;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Peltafen.Compliance.BribelixModule
+{
+    public class AlertSucriptionItemSource : ILocalizableComboboxItemSource
+    {
+        ICollection<ILocalizableComboboxItem> ILocalizableComboboxItemSource.Items => getItems().ToList();
+
+        /// <summary>
+        /// Gives two options; the value keys have no spaces, while the display text of the second
+        /// has one.
+        /// </summary>
+        public ICollection<ILocalizableComboboxItem> getItems()
+        {
+            var items = new List<ILocalizableComboboxItem>()
+            {
+                new LocalizableComboboxItem("Casos", "Casos"),
+                new LocalizableComboboxItem("CasosRelacionados", "Casos Relacionados"),
+            };
+
+            return items;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peltafen.Compliance.BribelixModule.SearchEngines
+{
+    /// <summary>
+    /// ULTIMA NOVEDAD
+    /// </summary>
+    class LDISASPDF_MNT : ResponseApiField
+    { }
+}
