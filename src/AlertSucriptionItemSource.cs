@@ -1,3 +1,4 @@
+using Abp.Localization;
 using Abp.UI.Inputs;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,8 +18,8 @@ namespace Peltafen.Compliance.BribelixModule
         {
             var items = new List<ILocalizableComboboxItem>()
             {
-                new LocalizableComboboxItem("Casos", "Casos"),
-                new LocalizableComboboxItem("CasosRelacionados", "Casos Relacionados"),
+                new LocalizableComboboxItem("Casos", new FixedLocalizableString("Casos")),
+                new LocalizableComboboxItem("CasosRelacionados", new FixedLocalizableString("Casos Relacionados")),
             };
 
             return items;

@@ -3,7 +3,6 @@ using Abp.Authorization;
 using Abp.Domain.Repositories;
 using Microsoft.AspNetCore.Mvc;
 using Peltafen.Compliance.BribelixModule.Dto;
-using Peltafen.Compliance.BribelixModule.Entities.Mappings;
 using Peltafen.Compliance.BribelixModule.Settings;
 using Peltafen.Compliance.Dto;
 using Peltafen.Compliance.Grids;
@@ -36,6 +35,38 @@ namespace Peltafen.Compliance.BribelixModule
     public class BribelixAppService : BribelixAppServiceBase, IBribelixAppService
     {
 
+        #region Fields
+
+        private readonly TenantManager _tenantManager;
+        private readonly CheckOneRepository _checkOneRepo;
+        private readonly IRepository<CheckOneBoletines, long> _checkOneBoletinesRepo;
+        private readonly IRepository<CheckOneBancos, long> _checkOneBancosRepo;
+        private readonly IRepository<CheckOneActividades, long> _checkOneActividadesRepo;
+        private readonly IRepository<CheckOneChqRechazados, long> _checkOneChqRechazadosRepo;
+        private readonly IRepository<CheckOneDomicilios, long> _checkOneDomiciliosRepo;
+        private readonly IRepository<CheckOneDomicilioFiscal, long> _checkOneDomicilioFiscalRepo;
+        private readonly IRepository<CheckOneImpuestos, long> _checkOneImpuestosRepo;
+        private readonly IRepository<CheckOneLegales, long> _checkOneLegalesRepo;
+        private readonly IRepository<CheckOneMarcas, long> _checkOneMarcasRepo;
+        private readonly IRepository<CheckOneNoticiasAdversas, long> _checkOneNoticiasAdversasRepo;
+        private readonly IRepository<CheckOnePEP, long> _checkOnePEPRepo;
+        private readonly IRepository<CheckOneQuiebras, long> _checkOneQuiebrasRepo;
+        private readonly IRepository<CheckOneRelaciones, long> _checkOneRelacionesRepo;
+        private readonly IRepository<CheckOneRelConocidos, long> _checkOneRelConocidosRepo;
+        private readonly IRepository<CheckOneRelFamiliares, long> _checkOneRelFamiliaresRepo;
+        private readonly IRepository<CheckOneRelSociedades, long> _checkOneRelSociedadesRepo;
+        private readonly IRepository<CheckOneSancionado, long> _checkOneSancionadoRepo;
+        private readonly IRepository<CheckOneSeguros, long> _checkOneSegurosRepo;
+        private readonly IRepository<CheckOneSujetoObligado, long> _checkOneSujetoObligadoRepo;
+        private readonly IRepository<CheckOneTelefonos, long> _checkOneTelefonosRepo;
+        private readonly IRepository<CheckOneTerrorismo, long> _checkOneTerrorismoRepo;
+        private readonly IRepository<CheckOneLicitaciones, long> _checkOneLicitacionesRepo;
+        private readonly IGridConfigManager _gridConfigManager;
+        private readonly ITempFileCacheManager _tempFileCacheManager;
+        private readonly ILocalizationContext _localizationContext;
+
+        #endregion Fields
+
         #region Constructors
 
         public BribelixAppService(
@@ -67,9 +98,38 @@ namespace Peltafen.Compliance.BribelixModule
             ITempFileCacheManager tempFileCacheManager,
             ILocalizationContext localizationContext)
         {
+            _tenantManager = tenantManager;
+            _checkOneRepo = checkOneRepo;
+            _checkOneBoletinesRepo = checkOneBoletinesRepo;
+            _checkOneBancosRepo = checkOneBancosRepo;
+            _checkOneActividadesRepo = checkOneActividadesRepo;
+            _checkOneChqRechazadosRepo = checkOneChqRechazadosRepo;
+            _checkOneDomiciliosRepo = checkOneDomiciliosRepo;
+            _checkOneDomicilioFiscalRepo = checkOneDomicilioFiscalRepo;
+            _checkOneImpuestosRepo = checkOneImpuestosRepo;
+            _checkOneLegalesRepo = checkOneLegalesRepo;
+            _checkOneMarcasRepo = checkOneMarcasRepo;
+            _checkOneNoticiasAdversasRepo = checkOneNoticiasAdversasRepo;
+            _checkOnePEPRepo = checkOnePEPRepo;
+            _checkOneQuiebrasRepo = checkOneQuiebrasRepo;
+            _checkOneRelacionesRepo = checkOneRelacionesRepo;
+            _checkOneRelConocidosRepo = checkOneRelConocidosRepo;
+            _checkOneRelFamiliaresRepo = checkOneRelFamiliaresRepo;
+            _checkOneRelSociedadesRepo = checkOneRelSociedadesRepo;
+            _checkOneSancionadoRepo = checkOneSancionadoRepo;
+            _checkOneSegurosRepo = checkOneSegurosRepo;
+            _checkOneSujetoObligadoRepo = checkOneSujetoObligadoRepo;
+            _checkOneTelefonosRepo = checkOneTelefonosRepo;
+            _checkOneTerrorismoRepo = checkOneTerrorismoRepo;
+            _checkOneLicitacionesRepo = checkOneLicitacionesRepo;
+            _gridConfigManager = gridConfigManager;
+            _tempFileCacheManager = tempFileCacheManager;
+            _localizationContext = localizationContext;
         }
 
         #endregion Constructors
+
+        private GridConfigDto GetPrivateConfig(string key) => _gridConfigManager.GetPrivateConfig(key);
 
         #region  Methods
         //Cuadro completo

@@ -11,13 +11,15 @@ namespace Peltafen.Compliance.BribelixModule {
         )]
     public class BribelixApplicationModule : AbpModule {
         public override void PreInitialize() {
-            // No mappings are registered yet; the empty configurator is only a place to add them.
+            // Every map of the module is created in BribelixDtoManager.
             Configuration.Modules.AbpAutoMapper().Configurators.Add(config => {
+                BribelixDtoManager.CreateMappings(config);
             });
 
         }
 
         public override void Initialize() {
+            IocManager.RegisterAssemblyByConvention(typeof(BribelixApplicationModule).Assembly);
         }
     }
 }

@@ -12,6 +12,11 @@ namespace Peltafen.Compliance.BribelixModule
     {
         public override void SetPermissions(IPermissionDefinitionContext context)
         {
+            // The module's own permissions, named by the services' AbpAuthorize attributes
+            var bribelix = context.CreatePermission("Bribelix", L("Bribelix"));
+            bribelix.CreateChildPermission("Bribelix.Tenant.BatchConfig", L("Bribelix.Tenant.BatchConfig"), multiTenancySides: MultiTenancySides.Tenant);
+            context.CreatePermission("Bribelix.Host", L("Bribelix.Host"), multiTenancySides: MultiTenancySides.Host);
+
             //Host
             var pages = context.GetPermissionOrNull("Pages") ?? context.CreatePermission("Pages", L("Pages"));
             var settings = pages.CreateChildPermission("Bribelix.Host.Settings", L("Settings"));

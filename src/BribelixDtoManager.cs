@@ -1,12 +1,13 @@
 using AutoMapper;
-using Peltafen.Compliance.Editions.Dto;
-using Peltafen.Compliance.MultiTenancy.Dto;
+using Peltafen.Compliance.BribelixModule.Dto;
+using Peltafen.Compliance.BribelixModule.Entities;
+using Peltafen.Compliance.BribelixModule.SearchEngines;
 
 namespace Peltafen.Compliance.BribelixModule
 {
     /// <summary>
-    /// Home for this module's AutoMapper maps; it currently adds none, so every mapping must be
-    /// registered here rather than inline.
+    /// Home for this module's AutoMapper maps; every mapping must be registered here rather than
+    /// inline.
     /// </summary>
     internal static class BribelixDtoManager
     {
@@ -20,7 +21,16 @@ namespace Peltafen.Compliance.BribelixModule
         /// <param name="configuration">Mapper configuration</param>
         public static void CreateMappings(IMapperConfigurationExpression configuration)
         {
+            // Checks
+            configuration.CreateMap<CheckOne, CheckOneDto>();
 
+            // Pedido de informe: el registro y la respuesta del flujo sobre el CheckOne
+            configuration.CreateMap<CheckOneBatchControlRecord, CheckOne>()
+                .ForMember(d => d.Id, o => o.Ignore())
+                .ForMember(d => d.Identificador, o => o.MapFrom(s => s.informe_ref));
+            configuration.CreateMap<Workflow, CheckOne>()
+                .ForMember(d => d.Id, o => o.Ignore())
+                .ForMember(d => d.BribelixId, o => o.MapFrom(s => s.Id));
         }
 
     }

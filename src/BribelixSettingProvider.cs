@@ -10,8 +10,8 @@ namespace Peltafen.Compliance.BribelixModule {
         /// </summary>
         public override IEnumerable<SettingDefinition> GetSettingDefinitions(SettingDefinitionProviderContext context) {
             return new[] {
-                new SettingDefinition("Bribelix.WebGroupOriganizadaFrecuencia", "0 */1 * * *", L("Bribelix.WebServices.GroupOrganizada.Frecuencia"), true, false, true, true),
-                new SettingDefinition("Bribelix.WebIDServicesBCRAFrecuencia", "0 */1 * * *", L("Bribelix.WebServices.BCRA.Frecuencia"), true, false, true, true)
+                new SettingDefinition("Bribelix.WebGroupOriganizadaFrecuencia", "0 */1 * * *", L("Bribelix.WebServices.GroupOrganizada.Frecuencia"), isVisibleToClients: true),
+                new SettingDefinition("Bribelix.WebIDServicesBCRAFrecuencia", "0 */1 * * *", L("Bribelix.WebServices.BCRA.Frecuencia"), isVisibleToClients: true)
             };
         }
 

@@ -9,9 +9,11 @@ using System.Data.Common;
 using System.Linq;
 using System.Threading.Tasks;
 using Peltafen.Compliance.BribelixModule.Common;
+using Peltafen.Compliance.BribelixModule.Dto;
 using Peltafen.Compliance.BribelixModule.Entities;
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.EntityFrameworkCore.Repositories;
+using Peltafen.Compliance.Data.Segments;
 using Peltafen.Compliance.Grids;
 using Peltafen.Compliance.Segments;
 using BribelixFilter = Peltafen.Compliance.BribelixModule.CheckOneDtoFilter;
@@ -24,6 +26,15 @@ namespace Peltafen.Compliance.BribelixModule
     /// </summary>
     public class CheckOneRepository : ComplianceRepositoryBase<CheckOne, long>
     {
+        public Abp.Runtime.Session.IAbpSession AbpSession { get; set; }
+        public IGridConfigManager GridConfigManager { get; set; }
+
+        public Task<CheckOneGridDto[]> GetGridDataAsync(BribelixFilter filter) => GetCheckOneList(filter, Abp.Runtime.Session.AbpSessionExtensions.GetTenantId(AbpSession));
+
+        public int GetCount(BribelixFilter filter) => GetGridDataAsync(filter).Result.Select(r => r.TotalCount).FirstOrDefault();
+
+        public Task<DataTable> GetInformationDataTable(CheckOneExportDtoFilter filter) => GetCheckOneExportList(Abp.Runtime.Session.AbpSessionExtensions.GetTenantId(AbpSession), GridConfigManager.GetPrivateConfig(filter.GridConfigKey).Columns, filter);
+
         /// <summary>
         /// Builds a table whose columns follow the grid configuration sorted by Order; each column
         /// name must match a column returned by the procedure, or reading the row fails.

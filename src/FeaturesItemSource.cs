@@ -1,3 +1,4 @@
+using Abp.Localization;
 using Abp.UI.Inputs;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +21,7 @@ namespace Peltafen.Compliance.BribelixModule
         {
             var items = new List<ILocalizableComboboxItem>()
             {
-                new LocalizableComboboxItem("Casos", "Casos")
+                new LocalizableComboboxItem("Casos", new FixedLocalizableString("Casos"))
             };
 
             return items;

@@ -140,10 +140,10 @@ namespace Peltafen.Compliance.BribelixModule.Batch
 
                 // The job receives only ids, and it reloads the config by BatchControlConfigId
                 // when it runs. Edits saved before it starts are therefore what gets processed.
-                await this._backgroundJobManager.EnqueueAsync<ProcessBatchControlJob, ProcessBatchControlJobArgs>(new ProcessBatchControlJobArgs
+                await this._backgroundJobManager.EnqueueAsync<Agent.BribelixBatchEvaluationAsyncBackgroundJob, CheckOneExecuteBatchEvaluationArgs>(new CheckOneExecuteBatchEvaluationArgs
                 {
                     TenantId = tenantId,
-                    BatchControlConfigId = bcc.Id,
+                    ConfigBatchControlId = bcc.Id,
                     UserId = base.AbpSession.UserId
                 }, Abp.BackgroundJobs.BackgroundJobPriority.Normal, null);
             }

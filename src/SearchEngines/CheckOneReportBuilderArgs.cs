@@ -23,5 +23,19 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
         /// Passed on as the result count; null means the client falls back to 100.
         /// </summary>
         public int? CantidadElementosInfo { get; set; }
+
+        /// <summary>
+        /// The control asked of the unirest service, with the token the service issued; the token
+        /// is also the order's code.
+        /// </summary>
+        public long ConsultaId { get; set; }
+        public string Token { get; set; }
+
+        public string Cuit { get; set; }
+        public string SujetoObligado { get; set; }
+        /// <summary>
+        /// The report's reference (informe_ref) sent with the order.
+        /// </summary>
+        public string Identificador { get; set; }
     }
 }

@@ -18,8 +18,6 @@ using Peltafen.Compliance.Configuration;
 using Peltafen.Compliance.Diagnostics;
 using Peltafen.Compliance.Errors;
 using Peltafen.Compliance.SettingsModels;
-using Peltafen.Compliance.SystemManagement.Entities;
-using Peltafen.Compliance.SystemManagement.EntityHistory.Helpers;
 using Abp.Domain.Repositories;
 using Microsoft.EntityFrameworkCore;
 using System.Transactions;
@@ -54,14 +52,14 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 var stopwatch = Stopwatch.StartNew();
 
                 //set URI
-                var rutaFinal = $"https://api.riesgoonline.com/buscador/search.php?q={term}&f=0&i=100&p={page}&recency=30&cache=false";
+                var rutaFinal = $"{AppConfigurations.Configuration["RiesgoOnLineSearchUrl"] ?? "https://api.riesgoonline.com/buscador/search.php"}?q={term}&f=0&i=100&p={page}&recency=30&cache=false";
 
                 using var client = new HttpClient();
 
                 //Set the Accept
                 client.DefaultRequestHeaders.Accept.Clear();
-                client.DefaultRequestHeaders.Add("x-api-key", "<api-key>");
-                client.DefaultRequestHeaders.Add("Host", "api.riesgoonline.com");
+                client.DefaultRequestHeaders.Add("x-api-key", AppConfigurations.Configuration["RiesgoOnLineApiKey"] ?? "<api-key>");
+                client.DefaultRequestHeaders.Add("Host", new Uri(rutaFinal).Authority);
                 client.DefaultRequestHeaders.TryAddWithoutValidation("Content-Type", "application/json");
 
                 PreparationDuration?.Invoke(this, stopwatch.Elapsed, "Peticion AFIP");

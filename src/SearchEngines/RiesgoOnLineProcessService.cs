@@ -15,18 +15,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Peltafen.Compliance.Authorization.Users;
 using Peltafen.Compliance.BribelixModule.Entities;
-using Peltafen.Compliance.BribelixModule.Locations.Dto;
 using Peltafen.Compliance.BribelixModule.SearchEngines;
-using Peltafen.Compliance.Controls;
-using Peltafen.Compliance.Core.InitialData;
 using Peltafen.Compliance.Diagnostics;
-using Peltafen.Compliance.EntityMapping.Entities;
-using Peltafen.Compliance.HostManager.Entities;
-using Peltafen.Compliance.JobStatuses;
-using Peltafen.Compliance.ReportGroups.UserReporty;
 using Peltafen.Compliance.SettingsModels;
-using Peltafen.Compliance.SystemManagement.Entities;
-using Peltafen.Compliance.SystemManagement.EntityHistory.Helpers;
 
 namespace Peltafen.Compliance.BribelixModule.SearchEngines
 {

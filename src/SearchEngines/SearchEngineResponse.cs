@@ -156,6 +156,8 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
     #endregion
 
     #region LDISASFAP_MNT
+    internal class LDISASFAP_MNT_Det : ResponseSourceAPIBase { }
+
     internal class LDISASFAP_MNT : ResponseApiField
     {
         public List<LDISASFAP_MNT_Det> info { get; set; }
@@ -181,24 +183,11 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
     #endregion
 
     #region LDISASCOM_MNT
+    internal class LDISASCOM_MNT_Det : ResponseSourceAPIBase { }
+
     internal class LDISASCOM_MNT : ResponseApiField
     {
         public List<LDISASCOM_MNT_Det> info { get; set; }
-    }
-    #endregion
-
-    #region LDISASCEN_MNT
-    /// <summary>
-    /// monto is non-nullable, so a missing amount becomes 0, and diasAtraso arrives as a string.
-    /// </summary>
-    internal class LDISASCEN_MNT_Det
-    {
-        public string codEnt { get; set; }
-        public string nomEnt { get; set; }
-        public string periodo { get; set; }
-        public string sit { get; set; }
-        public decimal monto { get; set; }
-        public string diasAtraso { get; set; }
     }
     #endregion
     #endregion

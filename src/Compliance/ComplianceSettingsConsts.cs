@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance
+{
+    public static class ComplianceSettingsConsts
+    {
+        public const string LocalizationSourceName = "ComplianceSettings";
+    }
+}
