@@ -12,6 +12,7 @@ using Abp.Modules;
 using Abp.Zero;
 using Castle.MicroKernel.Registration;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
 using Peltafen.Compliance.BribelixModule;
 using Peltafen.Compliance.Configuration;
 using Peltafen.Compliance.EntityFrameworkCore;

@@ -5,6 +5,7 @@ using Abp.Dependency;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Peltafen.Compliance.BribelixModule.Settings;
 using Peltafen.Compliance.Configuration;
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.Web;
@@ -20,15 +21,17 @@ builder.Host.UseCastleWindsor(IocManager.Instance.IocContainer);
 
 var app = builder.Build();
 
+app.UseAbp();
 // Creates the tables, the procedures and the demo data on a clean database.
 using (var db = IocManager.Instance.ResolveAsDisposable<ComplianceDbContext>())
     ComplianceDbSetup.EnsureCreated(db.Object);
-
-app.UseAbp();
+// The providers' refresh triggers (see QuartzTriggersHelper).
+await QuartzTriggersHelper.StartAsync();
 app.UseRouting();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();
+app.MapDefaultControllerRoute();
 app.Run();
 
 public partial class Program { }

@@ -1,5 +1,6 @@
 using AutoMapper;
 using Peltafen.Compliance.BribelixModule.Dto;
+using Peltafen.Compliance.BribelixModule.Batch;
 using Peltafen.Compliance.BribelixModule.Entities;
 using Peltafen.Compliance.BribelixModule.SearchEngines;
 
@@ -31,6 +32,21 @@ namespace Peltafen.Compliance.BribelixModule
             configuration.CreateMap<Workflow, CheckOne>()
                 .ForMember(d => d.Id, o => o.Ignore())
                 .ForMember(d => d.BribelixId, o => o.MapFrom(s => s.Id));
+
+            // Lotes
+            configuration.CreateMap<CheckOneBatchControlConfig, CheckOneBatchControlConfigDto>();
+            configuration.CreateMap<CheckOneBatchControlConfig, CheckOneBatchControlConfigEditInput>();
+            configuration.CreateMap<CheckOneBatchControlConfigEditInput, CheckOneBatchControlConfig>()
+                .ForMember(d => d.TenantId, o => o.Ignore());
+            configuration.CreateMap<CheckOneBatchControlConfigGrid, CheckOneBatchControlConfigGridDto>();
+            configuration.CreateMap<CheckOneBatchControlConfigGridDto, CheckOneBatchControlConfigGrid>()
+                .ForMember(d => d.Id, o => o.Ignore())
+                .ForMember(d => d.TenantId, o => o.Ignore());
+            configuration.CreateMap<CheckOneBatchControlConfigGrid, CheckOneBatchControlConfigGrid>()
+                .ForMember(d => d.Id, o => o.Ignore());
+            configuration.CreateMap<CheckOneBatchControlRecord, CheckOneBatchControlRecordListDto>();
+            configuration.CreateMap<CheckOneBatchControlRecord, CheckOneBatchControlRecordDetailsDto>();
+            configuration.CreateMap<CheckOnePersonBatchControlRecord, CheckOnePersonBatchControlRecordDto>();
         }
 
     }

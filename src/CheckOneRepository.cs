@@ -279,5 +279,50 @@ namespace Peltafen.Compliance.BribelixModule
             // TotalCount repeats on every row, presumably as the full match count used for paging.
             return items.ToArray();
         }
+
+        /// <summary>
+        /// Loads pages pageFrom to pageTo (counted from 1) of the tenant's stored people file into the
+        /// batch of config: each person not yet in it becomes a Supplier of the batch. The file's
+        /// Content is a JSON array of pages, each an array of people with Name and Document. The
+        /// people codes and the mail account are not used here; the caller's unit of work saves.
+        /// </summary>
+        public async Task ProcessJsonStringDatasourceAsync(int tenantId, long fileId, string peopleTypeCode, string peopleCategoryCode, int? segmentId, int pageFrom, int pageTo, string mailAccount, string mailPassword, string mailFrom, Batch.CheckOneBatchControlConfig config)
+        {
+            var file = await GetContext().Set<Peltafen.Compliance.People.JsonCustomerFiles.JsonCustomerFile>().FirstAsync(f => f.Id == fileId && f.TenantId == tenantId);
+            var suppliers = GetContext().Set<Peltafen.Compliance.People.Suppliers.Supplier>();
+            var inBatch = await suppliers.Where(s => s.CheckoneBatchControlConfigId == config.Id).Select(s => s.Document).ToListAsync();
+            var pages = Newtonsoft.Json.Linq.JArray.Parse(file.Content);
+            foreach (var person in pages.Skip(pageFrom - 1).Take(pageTo - pageFrom + 1).SelectMany(p => p))
+            {
+                var document = (string)person["Document"];
+                if (inBatch.Contains(document))
+                    continue;
+                inBatch.Add(document);
+                suppliers.Add(new Peltafen.Compliance.People.Suppliers.Supplier { TenantId = tenantId, Name = (string)person["Name"], Document = document, SegmentId = segmentId, CheckoneBatchControlConfigId = config.Id });
+            }
+        }
+
+        public Task<Peltafen.Compliance.Data.Segments.Segment> GetSegmentById(int tenantId, int? id)
+        {
+            return GetContext().Set<Peltafen.Compliance.Data.Segments.Segment>().FirstOrDefaultAsync(s => s.TenantId == tenantId && s.Id == id);
+        }
+
+        /// <summary>
+        /// The segment's people (the tenant's suppliers of that segment); null without a segment.
+        /// </summary>
+        public PersonDetailsDto FillPersonsResults(Peltafen.Compliance.Data.Segments.Segment segment)
+        {
+            if (segment == null)
+                return null;
+            return new PersonDetailsDto
+            {
+                SegmentId = segment.Id,
+                SegmentName = segment.Name,
+                Persons = GetContext().Set<Peltafen.Compliance.People.Suppliers.Supplier>()
+                    .Where(s => s.TenantId == segment.TenantId && s.SegmentId == segment.Id)
+                    .Select(s => new PersonDto { Id = s.Id, Name = s.Name, Document = s.Document })
+                    .ToList()
+            };
+        }
     }
 }

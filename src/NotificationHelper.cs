@@ -13,12 +13,12 @@ namespace Peltafen.Compliance.BribelixModule
     public class NotificationHelper
     {
         /// <summary>
-        /// Completes at once without sending anything; it is found by its class name through
+        /// Publishes it to the user through INotificationPublisher; it is found by its class name through
         /// reflection, so renaming it or changing its signature breaks that lookup.
         /// </summary>
         public async Task SendNotificationAsync(string notificationName, UserIdentifier user, LocalizableString message, IDictionary<string, object> messageData = null, NotificationSeverity severity = NotificationSeverity.Info)
         {
-            await Task.Delay(TimeSpan.Zero);
+            await Abp.Dependency.IocManager.Instance.Resolve<INotificationPublisher>().PublishAsync(notificationName, new LocalizableMessageNotificationData(message) { Properties = new Dictionary<string, object>(messageData ?? new Dictionary<string, object>()) }, severity: severity, userIds: new[] { user });
         }
 
     }

@@ -122,7 +122,7 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                 // Only the first limitExecuted suppliers of this batch are enumerated; the same
                 // limit caps both the polling loop above and this pass, so one run handles at most
                 // that many people.
-                var it = query.Take(limitExecuted).AsEnumerable().GetEnumerator();
+                var it = query.Take(limitExecuted).ToList().GetEnumerator();
                 while (it.MoveNext())
                 {
                     // This inner loop runs once per supplier; every path ends in break except a

@@ -13,10 +13,8 @@ using Peltafen.Compliance.BribelixModule.Dto;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.People.Customers;
 using Peltafen.Compliance.People.Suppliers;
-using Peltafen.Compliance.Suscriptions.Dto;
 using Abp.MultiTenancy;
 using Abp.Extensions;
-using Peltafen.Compliance.BribelixModule.Suscription;
 using Peltafen.Compliance.BribelixModule.Batch;
 using Peltafen.Compliance.Data.Segments;
 using Microsoft.AspNetCore.Hosting;
@@ -24,11 +22,11 @@ using System.Net;
 using Abp;
 using Peltafen.Compliance.Helpers;
 using Peltafen.Compliance.Suscriptions;
-using Peltafen.Compliance.ExcelExporting;
 using System.Net.Mail;
 using Abp.Net.Mail;
-using Peltafen.Compliance.Notifications;
 using Peltafen.Compliance.People.JsonCustomerFiles;
+using Abp.AutoMapper;
+using Abp.Runtime.Session;
 
 namespace Peltafen.Compliance.BribelixModule.Batch
 {
@@ -40,6 +38,22 @@ namespace Peltafen.Compliance.BribelixModule.Batch
     [Abp.MultiTenancy.MultiTenancySide(MultiTenancySides.Tenant)]
     public class BribelixBatchEvaluationApplicationService : BribelixAppServiceBase, IBribelixBatchApplicationService
     {
+        private readonly UserManager _userManager;
+        private readonly TenantManager _tenantManager;
+        private readonly IWebHostEnvironment _hostingEnvironment;
+        private readonly IBackgroundJobManager _backgroundJobManager;
+        private readonly CheckOneRepository _checkOneRepository;
+        private readonly IRepository<CheckOneBatchControlConfig, long> _bribelixBatchControlConfigRepository;
+        private readonly IRepository<CheckOneBatchControlRecord, long> _bribelixBatchControlRecordRepository;
+        private readonly IRepository<Supplier, long> _suppliersRepository;
+        private readonly IRepository<Customer, long> _customerRepository;
+        private readonly IRepository<CheckOnePersonBatchControlRecord, long> _bribelixPersonBatchControlRecordRepository;
+        private readonly IRepository<CheckOneBatchControlConfigGrid> _checkOneBatchControlConfigGridRepository;
+        private readonly CheckOneSuscriptionManager _checkOneSuscriptionManager;
+
+        /// <summary>Set by property injection; without an executer the queries run synchronously.</summary>
+        public Abp.Linq.IAsyncQueryableExecuter AsyncQueryableExecuter { get; set; } = Abp.Linq.NullAsyncQueryableExecuter.Instance;
+
         public BribelixBatchEvaluationApplicationService(
             UserManager userManager,
             TenantManager tenantManager,
@@ -75,7 +89,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         {
             var tenantId = AbpSession.GetTenantId();
 
-            var checkOneBatchControlConfig = input.MapTo<CheckOneBatchControlConfig>();
+            var checkOneBatchControlConfig = input.MapTo(new CheckOneBatchControlConfig { TenantId = tenantId });
             CheckOneBatchControlConfig id;
             // An Id of 0 marks a new config, which is inserted; any other Id replaces the stored
             // row with the mapped input.
@@ -368,6 +382,13 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             return new PagedResultDto<CheckOnePersonBatchControlRecordDto>(count, ret);
         }
 
+        /// <summary>
+        /// The grids as a list; an id that named no grid (a null entry) is left out.
+        /// </summary>
+        private CheckOneGridList[] GetConfigGridList(List<CheckOneBatchControlConfigGridDto> grids)
+        {
+            return grids.Where(g => g != null).Select(g => new CheckOneGridList { Id = g.Id, GridConfig = g.GridConfig }).ToArray();
+        }
 
     }
 }

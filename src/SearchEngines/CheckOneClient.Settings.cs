@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using Abp.Dependency;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
-using Peltafen.Compliance.BribelixModule.Entities;
+using Peltafen.Compliance.BribelixModule.Batch;
 using Peltafen.Compliance.Configuration;
 using Peltafen.Compliance.Errors;
 using Peltafen.Compliance.SettingsModels;

@@ -19,9 +19,9 @@ namespace Peltafen.Compliance.BribelixModule.Settings
             {
                 ExternalServiceEndpoints = new ExternalServiceEndpoint
                 {
-                    OrganizadaCheque = await SettingManager.GetSettingValueAsync<string>(SettingsManagerList.ExternalServiceEndpoints_BribelixOrganizada_Cheque_URL),
-                    OrganizadaDivorcio = await SettingManager.GetSettingValueAsync<string>(SettingsManagerList.ExternalServiceEndpoints_BribelixOrganizada_Divorcio_URL),
-                    CamaraChubut = await SettingManager.GetSettingValueAsync<string>(SettingsManagerList.ExternalServiceEndpoints_BribelixCamaraChubut_URL)
+                    OrganizadaCheque = await SettingManager.GetSettingValueAsync(SettingsManagerList.ExternalServiceEndpoints_BribelixOrganizada_Cheque_URL),
+                    OrganizadaDivorcio = await SettingManager.GetSettingValueAsync(SettingsManagerList.ExternalServiceEndpoints_BribelixOrganizada_Divorcio_URL),
+                    CamaraChubut = await SettingManager.GetSettingValueAsync(SettingsManagerList.ExternalServiceEndpoints_BribelixCamaraChubut_URL)
                 },
                 PanelStyles = await SettingManager.GetUserPanelStyleSettings()
             };
@@ -32,12 +32,12 @@ namespace Peltafen.Compliance.BribelixModule.Settings
         public async Task<BribelixStyleSettings> GetAppPanelStyleSettings()
         {
             BribelixStyleSettings ss = new BribelixStyleSettings();
-            ss.LoginTitle = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_HOST_LoginTitle);
-            ss.LoginTitleIconSvg = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_HOST_LoginTitleIconSvg);
-            ss.MainTitle = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_HOST_MainTitle);
-            ss.MainTitleIconSvg = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_HOST_MainTitleIconSvg);
-            ss.AppTitle = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_HOST_AppTitle);
-            ss.AppTitleIconSvg = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_HOST_AppTitleIconSvg);
+            ss.LoginTitle = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_HOST_LoginTitle);
+            ss.LoginTitleIconSvg = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_HOST_LoginTitleIconSvg);
+            ss.MainTitle = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_HOST_MainTitle);
+            ss.MainTitleIconSvg = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_HOST_MainTitleIconSvg);
+            ss.AppTitle = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_HOST_AppTitle);
+            ss.AppTitleIconSvg = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_HOST_AppTitleIconSvg);
             ss.MainBackgroundImageUrl = Url.Content("/images/panel_backgrounds/bribelix/clouds.jpg");
             ss.MainPrimaryColor = "#072741";
             return ss;

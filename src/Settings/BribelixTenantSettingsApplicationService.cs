@@ -7,7 +7,6 @@ using Abp.MultiTenancy;
 using Abp.Notifications;
 using Peltafen.Compliance.Authorization;
 using Peltafen.Compliance.Authorization.Users;
-using Peltafen.Compliance.Notifications;
 using Microsoft.AspNetCore.Mvc;
 using Peltafen.Compliance.SettingsModels;
 
@@ -27,12 +26,12 @@ namespace Peltafen.Compliance.BribelixModule.Settings
         {
             BribelixStyleSettings ss = new BribelixStyleSettings();
 
-            ss.LoginTitle = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_USER_LoginTitle);
-            ss.LoginTitleIconSvg = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_USER_LoginTitleIconSvg);
-            ss.MainTitle = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_USER_MainTitle);
-            ss.MainTitleIconSvg = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_USER_MainTitleIconSvg);
-            ss.AppTitle = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_USER_AppTitle);
-            ss.AppTitleIconSvg = await SettingManager.GetSettingValueAsync<string>(PanelStyleSettings.PanelStyle_USER_AppTitleIconSvg);
+            ss.LoginTitle = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_USER_LoginTitle);
+            ss.LoginTitleIconSvg = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_USER_LoginTitleIconSvg);
+            ss.MainTitle = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_USER_MainTitle);
+            ss.MainTitleIconSvg = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_USER_MainTitleIconSvg);
+            ss.AppTitle = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_USER_AppTitle);
+            ss.AppTitleIconSvg = await SettingManager.GetSettingValueAsync(PanelStyleSettings.PanelStyle_USER_AppTitleIconSvg);
             
             ss.MainBackgroundImageUrl = Url.Content("/images/panel_backgrounds/bribelix/clouds.jpg");
             ss.MainPrimaryColor = "#072741";

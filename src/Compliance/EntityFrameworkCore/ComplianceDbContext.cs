@@ -1,6 +1,7 @@
 using Abp.Zero;
 using Microsoft.EntityFrameworkCore;
 using Peltafen.Compliance.Authorization.Users;
+using Peltafen.Compliance.BribelixModule.Batch;
 using Peltafen.Compliance.BribelixModule.Entities;
 using Peltafen.Compliance.Data.Segments;
 using Peltafen.Compliance.People.Customers;
@@ -26,6 +27,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
         public DbSet<CheckOneBatchControlRecord> CheckOneBatchControlRecords { get; set; }
         public DbSet<CheckOnePersonBatchControlRecord> CheckOnePersonBatchControlRecords { get; set; }
         public DbSet<CheckOneBatchControlConfigGrid> CheckOneBatchControlConfigGrids { get; set; }
+        public DbSet<Peltafen.Compliance.Suscriptions.SuscriptionPlan> SuscriptionPlans { get; set; }
 
         public DbSet<CheckOnePEP> CheckOnePEPs { get; set; }
         public DbSet<CheckOneTerrorismo> CheckOneTerrorismos { get; set; }

@@ -7,7 +7,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
 {
     /// <summary>
     /// On a clean database: creates the tables of every entity, then runs the SQL scripts shipped
-    /// in Sql/ (the stored procedures and the demo data) in the order of their names.
+    /// in Sql/ (the stored procedures and the demo data) in the order of their names, each statement ended by $$.
     /// </summary>
     public static class ComplianceDbSetup
     {
@@ -22,7 +22,11 @@ namespace Peltafen.Compliance.EntityFrameworkCore
             foreach (var name in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".sql")).OrderBy(n => n))
             {
                 using var reader = new StreamReader(assembly.GetManifestResourceStream(name));
-                new MySqlScript(connection, reader.ReadToEnd()) { Delimiter = "$$" }.Execute();
+                foreach (var statement in reader.ReadToEnd().Split("$$").Where(s => !string.IsNullOrWhiteSpace(s)))
+                {
+                    using var command = new MySqlCommand(statement, connection);
+                    command.ExecuteNonQuery();
+                }
             }
             connection.Close();
         }

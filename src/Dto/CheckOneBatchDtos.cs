@@ -1,21 +1,21 @@
 using System;
-using Abp.Domain.Entities;
+using System.Collections.Generic;
+using Abp.Application.Services.Dto;
 using Peltafen.Compliance.BribelixModule.SAP;
 
-namespace Peltafen.Compliance.BribelixModule.Entities
+namespace Peltafen.Compliance.BribelixModule.Dto
 {
     /// <summary>
-    /// Configuración de un lote de controles: su origen de personas, su grid y su periodo.
+    /// A batch control config as lists and details show it; the mail password is only in the edit
+    /// input.
     /// </summary>
-    public class CheckOneBatchControlConfig : Entity<long>
+    public class CheckOneBatchControlConfigDto : EntityDto<long>
     {
-        public int TenantId { get; set; }
         public string Name { get; set; }
         public string Identifier { get; set; }
         public int Version { get; set; }
         public int loads { get; set; }
         public string mail_send_account { get; set; }
-        public string password_send_account { get; set; }
         public string mail_from_account { get; set; }
         public string JsonStringDatasource { get; set; }
         public string PeopleTypeCode { get; set; }
@@ -26,22 +26,52 @@ namespace Peltafen.Compliance.BribelixModule.Entities
         public Status Status { get; set; }
         public string StartDate { get; set; }
         public string EndDate { get; set; }
-        /// <summary>Finalized or Blocked once a run ends.</summary>
         public string ExecutionState { get; set; }
     }
 
     /// <summary>
-    /// Una ejecución (o un pedido) de un lote; también es el registro que se envía al proveedor.
+    /// Every stored field but the tenant, which is the session's: an update replaces the whole row.
     /// </summary>
-    public class CheckOneBatchControlRecord : Entity<long>
+    public class CheckOneBatchControlConfigEditInput : CheckOneBatchControlConfigDto
     {
-        public int TenantId { get; set; }
+        public string password_send_account { get; set; }
+    }
+
+    public class CheckOneBatchControlConfigListInput : PagedResultRequestDto
+    {
+    }
+
+    public class CheckOneBatchControlConfigGridDto : EntityDto
+    {
+        public string GridConfig { get; set; }
+    }
+
+    public class CheckOneGridList
+    {
+        public int Id { get; set; }
+        public string GridConfig { get; set; }
+    }
+
+    public class CheckOneBatchControlRecordListDto : EntityDto<long>
+    {
         public long BatchControlConfigId { get; set; }
         public int? SegmentId { get; set; }
         public bool IsSuccess { get; set; }
         public string FailureReason { get; set; }
-        public DateTime CreationTime { get; set; } = DateTime.Now;
+        public DateTime CreationTime { get; set; }
+    }
 
+    public class CheckOneBatchControlRecordListInput : PagedResultRequestDto
+    {
+        /// <summary>Record ids as text; when none names a record of the tenant, all are listed.</summary>
+        public List<string> bribelixKeyCollection { get; set; }
+    }
+
+    /// <summary>
+    /// A record with the order fields it sends to the provider.
+    /// </summary>
+    public class CheckOneBatchControlRecordDetailsDto : CheckOneBatchControlRecordListDto
+    {
         public string cli_a { get; set; }
         public string cli_df { get; set; }
         public string cli_cuit { get; set; }
@@ -69,12 +99,8 @@ namespace Peltafen.Compliance.BribelixModule.Entities
         public string informe_ref { get; set; }
     }
 
-    /// <summary>
-    /// El resultado de una persona dentro de un lote.
-    /// </summary>
-    public class CheckOnePersonBatchControlRecord : Entity<long>
+    public class CheckOnePersonBatchControlRecordDto : EntityDto<long>
     {
-        public int TenantId { get; set; }
         public long BatchControlConfigId { get; set; }
         public long PersonId { get; set; }
         public int ExecutionCount { get; set; }
@@ -83,9 +109,30 @@ namespace Peltafen.Compliance.BribelixModule.Entities
         public DateTime? LastExecutionTime { get; set; }
     }
 
-    public class CheckOneBatchControlConfigGrid : Entity
+    public class CheckOnePersonBatchControlRecordListInput : PagedResultRequestDto
     {
-        public int TenantId { get; set; }
-        public string GridConfig { get; set; }
+    }
+
+    /// <summary>
+    /// The people of a segment.
+    /// </summary>
+    public class PersonDetailsDto
+    {
+        public int SegmentId { get; set; }
+        public string SegmentName { get; set; }
+        public List<PersonDto> Persons { get; set; }
+    }
+
+    public class PersonDto : EntityDto<long>
+    {
+        public string Name { get; set; }
+        public string Document { get; set; }
+    }
+
+    public class CheckOneBatchControlDetails
+    {
+        public CheckOneBatchControlConfigDto controlConfig { get; set; }
+        public CheckOneBatchControlRecordDetailsDto controlRecord { get; set; }
+        public PersonDetailsDto peopleCustomerDetails { get; set; }
     }
 }

@@ -1,0 +1,8 @@
+using Abp.Application.Services;
+
+namespace Peltafen.Compliance.BribelixModule.Batch
+{
+    public interface IBribelixBatchApplicationService : IApplicationService
+    {
+    }
+}
