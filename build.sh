@@ -18,11 +18,11 @@ database() {
 case "${1:-}" in
   test)
     database
-    dotnet test Compliance.sln
+    dotnet test Compliance.slnx
     ;;
   start)
     database
-    dotnet build Compliance.sln
+    dotnet build Compliance.slnx
     dotnet run --no-build --project stubs/StandInServer -- --urls http://127.0.0.1:5099 &
     trap 'kill %1' EXIT
     dotnet run --no-build --project host -- --urls http://127.0.0.1:5000
