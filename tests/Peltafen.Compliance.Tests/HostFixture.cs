@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Abp.Dependency;
@@ -11,11 +15,15 @@ namespace Peltafen.Compliance.Tests
 {
     /// <summary>
     /// The host as the program joins it, on a database of its own that the setup creates and the
-    /// fixture drops at the end. ABP's container is static, so every test shares this one host.
+    /// fixture drops at the end, with the stand-in server of stubs/ on port 5199. ABP's container
+    /// is static, so every test shares this one host.
     /// </summary>
     public class HostFixture : IDisposable
     {
         public const int AdminId = 1, HostUserId = 2, TenantId = 1;
+        public const string StandInUrl = "http://127.0.0.1:5199";
+
+        private readonly List<Process> _standIns = new List<Process>();
 
         private readonly string _connectionString;
         public WebApplicationFactory<Program> Factory { get; }
@@ -24,8 +32,30 @@ namespace Peltafen.Compliance.Tests
         {
             _connectionString = $"Server=127.0.0.1;Port=3306;Database=compliance_test_{Guid.NewGuid():N};User=compliance;Password=compliance;";
             Environment.SetEnvironmentVariable("ConnectionStrings__Default", _connectionString);
+            Environment.SetEnvironmentVariable("ApiCheckOneBaseUrl", StandInUrl);
+            Environment.SetEnvironmentVariable("RiesgoOnLineSearchUrl", StandInUrl + "/buscador/search.php");
+            Environment.SetEnvironmentVariable("ApiUnirestBaseUrl", StandInUrl + "/unirest");
+            Environment.SetEnvironmentVariable("ReportsBribelixMapFolder", Directory.CreateTempSubdirectory().FullName);
+            Environment.SetEnvironmentVariable("DriveFolder", Directory.CreateTempSubdirectory().FullName);
+            StartStandIn(StandInUrl);
             Factory = new WebApplicationFactory<Program>();
             Factory.CreateClient().Dispose();
+        }
+
+        /// <summary>Starts the stand-in server (built with the solution) on url, with its settings.</summary>
+        public void StartStandIn(string url, params string[] settings)
+        {
+            var dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Compliance.slnx"))) dir = Path.GetDirectoryName(dir);
+            var bin = Directory.GetFiles(Path.Combine(dir, "stubs", "StandInServer", "bin"), "StandInServer.dll", SearchOption.AllDirectories)[0];
+            var process = Process.Start(new ProcessStartInfo("dotnet", $"\"{bin}\" --urls {url} {string.Join(" ", settings)}") { UseShellExecute = false });
+            _standIns.Add(process);
+            using var http = new HttpClient();
+            for (var i = 0; i < 100; i++)
+            {
+                try { http.GetAsync(url + "/standin/orders").GetAwaiter().GetResult(); return; }
+                catch (HttpRequestException) { Thread.Sleep(100); }
+            }
         }
 
         public HttpClient Client(long userId)
@@ -53,6 +83,7 @@ namespace Peltafen.Compliance.Tests
         public void Dispose()
         {
             Factory.Dispose();
+            _standIns.ForEach(p => p.Kill());
             using var connection = new MySqlConnection(_connectionString);
             connection.Open();
             using var command = new MySqlCommand($"DROP DATABASE `{connection.Database}`", connection);

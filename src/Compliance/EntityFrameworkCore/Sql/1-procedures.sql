@@ -29,9 +29,11 @@ BEGIN
     DECLARE v_total INT;
     DECLARE v_limit INT;
 
+    -- The matching checks. PersonId is kept there as an INT, the type the grid reads it as (the
+    -- checks table holds a BIGINT).
     DROP TEMPORARY TABLE IF EXISTS tmp_checkone_search;
-    CREATE TEMPORARY TABLE tmp_checkone_search AS
-    SELECT c.Id
+    CREATE TEMPORARY TABLE tmp_checkone_search (PersonId INT) AS
+    SELECT c.Id, c.PersonId
     FROM CheckOnes c
     WHERE c.TenantId = v_tenant_id
       AND (v_segment_id_check_origin = 0 OR c.CheckOriginSegmentId = v_segment_id_check_origin)
@@ -70,7 +72,7 @@ BEGIN
         sro.Description AS RequestOriginSegmentDescription,
         c.Description,
         c.DescriptionDetail,
-        c.PersonId,
+        t.PersonId,
         c.PersonName,
         c.PersonDocument,
         c.AdditionalData,
