@@ -4,10 +4,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Microsoft.AspNetCore.Mvc.Testing;
 using MySql.Data.MySqlClient;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Peltafen.Compliance.EntityFrameworkCore;
 
@@ -64,6 +66,9 @@ namespace Peltafen.Compliance.Tests
             client.DefaultRequestHeaders.Add("X-User-Id", userId.ToString());
             return client;
         }
+
+        public Task<HttpResponseMessage> Post(long userId, string path, object body) =>
+            Client(userId).PostAsync(path, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
 
         /// <summary>Runs work on a DbContext of the host and saves it.</summary>
         public async Task Db(Func<ComplianceDbContext, Task> work)
