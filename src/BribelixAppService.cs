@@ -149,9 +149,6 @@ namespace Peltafen.Compliance.BribelixModule
             // The row number column is put first so it leads the sheet; its Name "Numero" is what
             // the loop below checks to write the running row number.
             columns.Insert(0, new GridConfigColumnDto { Name = "Numero", ExportField = "Numero" });
-            // This column is added by hand because the loop below adds columns only by
-            // ExportField, and the inserted entry's ExportField is also "Numero".
-            dtRecordsExportar.Columns.Add("Numero"); //número de fila
 
             columns.ForEach(c =>
                 dtRecordsExportar.Columns.Add(c.ExportField)
