@@ -73,7 +73,8 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         {
             using (var recordRepository = IocManager.Instance.ResolveAsDisposable<IRepository<CheckOnePersonBatchControlRecord, long>>())
             {
-                var pending = await recordRepository.Object.GetAllListAsync(r => r.BatchControlConfigId == filter.ConfigurationNumber && r.Status == Pending);
+                // The status is read from the tracked records, so results not saved yet count.
+                var pending = (await recordRepository.Object.GetAllListAsync(r => r.BatchControlConfigId == filter.ConfigurationNumber)).Where(r => r.Status == Pending);
                 foreach (var record in pending)
                 {
                     if (record.ExecutionCount > 0)
