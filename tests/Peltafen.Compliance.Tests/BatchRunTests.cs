@@ -8,7 +8,6 @@ using Peltafen.Compliance.BribelixModule.Agent;
 using Peltafen.Compliance.BribelixModule.Batch;
 using Peltafen.Compliance.BribelixModule.SearchEngines;
 using Peltafen.Compliance.Configuration;
-using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.People.Suppliers;
 using Peltafen.Compliance.Suscriptions;
 
@@ -20,17 +19,6 @@ namespace Peltafen.Compliance.Tests
         private readonly HostFixture _host;
 
         public BatchRunTests(HostFixture host) => _host = host;
-
-        public static async Task WaitFor(HostFixture host, Func<ComplianceDbContext, Task<bool>> done)
-        {
-            var ok = false;
-            for (var i = 0; i < 60 && !ok; i++)
-            {
-                await Task.Delay(500);
-                await host.Db(async db => ok = await done(db));
-            }
-            Assert.True(ok, "the run did not end");
-        }
 
         /// <summary>A batch of the documents, and a plan of the test's own.</summary>
         private async Task<(long Config, long[] Suppliers)> Batch(params string[] documents)
@@ -67,7 +55,7 @@ namespace Peltafen.Compliance.Tests
             var (config, suppliers) = await Batch("20123456789", "99999999999");
 
             await HostFixture.Result(await _host.Post(HostFixture.AdminId, BatchTests.Service + "LaunchBatchControlProcess", new { Id = config }));
-            await WaitFor(_host, db => db.CheckOneBatchControlConfigs.AnyAsync(c => c.Id == config && c.ExecutionState == "Finalized"));
+            await _host.WaitFor(db => db.CheckOneBatchControlConfigs.AnyAsync(c => c.Id == config && c.ExecutionState == "Finalized"));
 
             long checkId = 0;
             await _host.Db(async db =>

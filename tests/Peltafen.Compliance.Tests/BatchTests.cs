@@ -129,7 +129,7 @@ namespace Peltafen.Compliance.Tests
             var plan = await Add(new SuscriptionPlan { TenantId = 1, ControlLimit = 1000 });
             await Post("LaunchBatchControlProcess", new { config.Id });
 
-            await BatchRunTests.WaitFor(_host, db => db.CheckOneBatchControlConfigs.AnyAsync(c => c.Id == config.Id && c.ExecutionState == "Finalized"));
+            await _host.WaitFor(db => db.CheckOneBatchControlConfigs.AnyAsync(c => c.Id == config.Id && c.ExecutionState == "Finalized"));
             await _host.Db(async db => Assert.Equal(HostFixture.AdminId, (await db.SuscriptionPlans.SingleAsync(p => p.Id == plan.Id)).LastModifierUserId));
             await _host.Db(db => { db.Remove(plan); return Task.CompletedTask; });
         }

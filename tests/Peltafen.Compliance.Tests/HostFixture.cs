@@ -78,6 +78,18 @@ namespace Peltafen.Compliance.Tests
             await db.Object.SaveChangesAsync();
         }
 
+        /// <summary>Waits (up to 30 s) until done holds on the database.</summary>
+        public async Task WaitFor(Func<ComplianceDbContext, Task<bool>> done)
+        {
+            var ok = false;
+            for (var i = 0; i < 60 && !ok; i++)
+            {
+                await Task.Delay(500);
+                await Db(async db => ok = await done(db));
+            }
+            Assert.True(ok, "the run did not end");
+        }
+
         public static async Task<JToken> Result(HttpResponseMessage response)
         {
             var body = await response.Content.ReadAsStringAsync();

@@ -31,11 +31,7 @@ namespace Peltafen.Compliance.Tests
                 await jobs.Object.EnqueueAsync<CheckOneReportBuilderAsyncBackgroundJob, CheckOneReportBuilderArgs>(Args(1, "INF-T1"));
 
             Peltafen.Compliance.BribelixModule.Batch.CheckOneBatchControlRecord row = null;
-            for (var i = 0; i < 60 && row == null; i++)
-            {
-                await Task.Delay(500);
-                await _host.Db(async db => row = await db.CheckOneBatchControlRecords.FirstOrDefaultAsync(r => r.informe_ref == "INF-T1"));
-            }
+            await _host.WaitFor(async db => (row = await db.CheckOneBatchControlRecords.FirstOrDefaultAsync(r => r.informe_ref == "INF-T1")) != null);
 
             Assert.Equal(("1", "30712345674", "Empresa Ejemplo S.A.", "demo-src", "unirest-demo-token", "PLAN1"),
                 (row.cli_a, row.cli_cuit, row.cli_r_soc, row.cli_use, row.codigo, row.plan));
