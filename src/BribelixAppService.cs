@@ -170,8 +170,8 @@ namespace Peltafen.Compliance.BribelixModule
                     // still added.
                     try
                     {
-                        // The trimmed name is used as the key for both the target cell and the
-                        // source field.
+                        // The trimmed name is the source field's key; the target cell is the
+                        // export column, named by ExportField.
                         var c_Name = c.Name.Trim();
                         if (c.Name == "Numero")
                         {
@@ -182,14 +182,11 @@ namespace Peltafen.Compliance.BribelixModule
                             // Any column whose trimmed name contains "predictor" (in any letter
                             // case) is filled from the "PrI" field of the source row, not from a
                             // field of its own name.
-                            dtRecordConValoresExportar[c_Name] = dtRecord.ObtenerValorFila("PrI");
+                            dtRecordConValoresExportar[c.ExportField] = dtRecord.ObtenerValorFila("PrI");
                         }
                         else
                         {
-                            // The cell is written under the column's Name, while the export
-                            // table's columns are named by ExportField. When no column has that
-                            // name, the indexer throws and the catch below leaves the cell empty.
-                            dtRecordConValoresExportar[c_Name] = dtRecord.ObtenerValorFila(c_Name);
+                            dtRecordConValoresExportar[c.ExportField] = dtRecord.ObtenerValorFila(c_Name);
                         }
                     }
                     catch

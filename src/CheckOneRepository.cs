@@ -1,3 +1,4 @@
+using Abp.Collections.Extensions;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
 using Abp.EntityFrameworkCore;
@@ -66,19 +67,18 @@ namespace Peltafen.Compliance.BribelixModule
                 cmd.CommandType = CommandType.StoredProcedure;
 
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_tenant_id", tenantId));
-                // Only the first id of each filter list is sent; null sends 0. An empty, non-null
-                // list throws here.
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_check_origin", filter.CheckOriginIds == null ? 0 : filter.CheckOriginIds[0]));
+                // Only the first id of each filter list is sent; a null or empty list sends 0.
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_check_origin", filter.CheckOriginIds.IsNullOrEmpty() ? 0 : filter.CheckOriginIds[0]));
                 // Branch ids above int.MaxValue are sent as 0, the same as no branch filter.
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_branch", filter.BranchIds == null ? 0 : (filter.BranchIds[0] > int.MaxValue ? 0 : filter.BranchIds[0])));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_transaction_result", filter.TransactionResultIds == null ? 0 : filter.TransactionResultIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_amount", filter.AmountIds == null ? 0 : filter.AmountIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_territory", filter.TerritoryIds == null ? 0 : filter.TerritoryIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_district", filter.DistrictIds == null ? 0 : filter.DistrictIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_region", filter.RegionIds == null ? 0 : filter.RegionIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_customer_type", filter.CustomerTypeIds == null ? 0 : filter.CustomerTypeIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_rating", filter.RatingIds == null ? 0 : filter.RatingIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_beneficiary", filter.BeneficiaryIds == null ? 0 : filter.BeneficiaryIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_branch", filter.BranchIds.IsNullOrEmpty() ? 0 : (filter.BranchIds[0] > int.MaxValue ? 0 : filter.BranchIds[0])));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_transaction_result", filter.TransactionResultIds.IsNullOrEmpty() ? 0 : filter.TransactionResultIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_amount", filter.AmountIds.IsNullOrEmpty() ? 0 : filter.AmountIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_territory", filter.TerritoryIds.IsNullOrEmpty() ? 0 : filter.TerritoryIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_district", filter.DistrictIds.IsNullOrEmpty() ? 0 : filter.DistrictIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_region", filter.RegionIds.IsNullOrEmpty() ? 0 : filter.RegionIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_customer_type", filter.CustomerTypeIds.IsNullOrEmpty() ? 0 : filter.CustomerTypeIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_rating", filter.RatingIds.IsNullOrEmpty() ? 0 : filter.RatingIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_beneficiary", filter.BeneficiaryIds.IsNullOrEmpty() ? 0 : filter.BeneficiaryIds[0]));
 
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_date_start", filter.DateStart));
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_date_end", filter.DateEnd));
@@ -152,10 +152,10 @@ namespace Peltafen.Compliance.BribelixModule
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_processing_status", processingStatus));
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_only_news", onlyNews));
 
-                // The connection opened here is never closed in this method.
                 await GetContext().Database.OpenConnectionAsync();
 
                 object countObj = await cmd.ExecuteScalarAsync();
+                await GetContext().Database.CloseConnectionAsync();
 
                 // Convert.ToInt32 turns a DBNull or null scalar into 0.
                 return Convert.ToInt32(countObj);
@@ -176,16 +176,16 @@ namespace Peltafen.Compliance.BribelixModule
                 cmd.CommandType = CommandType.StoredProcedure;
 
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_tenant_id", tenantId));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_check_origin", filter.CheckOriginIds == null ? 0 : filter.CheckOriginIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_branch", filter.BranchIds == null ? 0 : (filter.BranchIds[0] > int.MaxValue ? 0 : filter.BranchIds[0])));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_transaction_result", filter.TransactionResultIds == null ? 0 : filter.TransactionResultIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_amount", filter.AmountIds == null ? 0 : filter.AmountIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_territory", filter.TerritoryIds == null ? 0 : filter.TerritoryIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_district", filter.DistrictIds == null ? 0 : filter.DistrictIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_region", filter.RegionIds == null ? 0 : filter.RegionIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_customer_type", filter.CustomerTypeIds == null ? 0 : filter.CustomerTypeIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_rating", filter.RatingIds == null ? 0 : filter.RatingIds[0]));
-                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_beneficiary", filter.BeneficiaryIds == null ? 0 : filter.BeneficiaryIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_check_origin", filter.CheckOriginIds.IsNullOrEmpty() ? 0 : filter.CheckOriginIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_branch", filter.BranchIds.IsNullOrEmpty() ? 0 : (filter.BranchIds[0] > int.MaxValue ? 0 : filter.BranchIds[0])));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_transaction_result", filter.TransactionResultIds.IsNullOrEmpty() ? 0 : filter.TransactionResultIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_amount", filter.AmountIds.IsNullOrEmpty() ? 0 : filter.AmountIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_territory", filter.TerritoryIds.IsNullOrEmpty() ? 0 : filter.TerritoryIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_district", filter.DistrictIds.IsNullOrEmpty() ? 0 : filter.DistrictIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_region", filter.RegionIds.IsNullOrEmpty() ? 0 : filter.RegionIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_customer_type", filter.CustomerTypeIds.IsNullOrEmpty() ? 0 : filter.CustomerTypeIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_rating", filter.RatingIds.IsNullOrEmpty() ? 0 : filter.RatingIds[0]));
+                cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_segment_id_beneficiary", filter.BeneficiaryIds.IsNullOrEmpty() ? 0 : filter.BeneficiaryIds[0]));
 
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_date_start", filter.DateStart));
                 cmd.Parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("v_date_end", filter.DateEnd));

@@ -39,13 +39,12 @@ namespace Peltafen.Compliance.BribelixModule
                 DateTime endDate = batchControl.EndDate[0..10].ToDateTime("yyyy-MM-dd");
 
                 alertDto.Period = $"Periodo {startDate.ToString("yyyy-MM-dd")} a {endDate.ToString("yyyy-MM-dd")}";
-                // BatchDate is compared with midnight dates, so a BatchDate later in the day on
-                // the end date falls outside the range.
+                // The end date counts whole: a BatchDate at any time of that day is in the range.
                 var rows = await _checkOneRepository.GetAll().Where(w =>
                     w.TenantId == tenantId &&
                     w.SapSuscriptionState == SapSuscriptionState.Pending &&
                     w.CheckOneBatchControlConfigId == controlId &&
-                    w.BatchDate >= startDate && w.BatchDate <= endDate).CountAsync();
+                    w.BatchDate >= startDate && w.BatchDate < endDate.AddDays(1)).CountAsync();
 
                 alertDto.PendingCount = rows;
             }

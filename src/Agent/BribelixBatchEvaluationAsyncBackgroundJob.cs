@@ -90,10 +90,9 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                                 })
                                 .FirstOrDefaultAsync();
 
-                            // The fallback is a plain string literal, so "{ConfigId:N0}" is shown
-                            // as literal text and never filled in.
+                            // Without a configuration row the notice names the configuration id.
                             string identificador = oValidationBatchControlConfigContext == null 
-                                ? "cpf {ConfigId:N0}" 
+                                ? $"cpf {args.ConfigBatchControlId:N0}" 
                                 : oValidationBatchControlConfigContext.Identifier + " - " + oValidationBatchControlConfigContext.Name;
 
 
@@ -171,9 +170,8 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                             {
                                 Logger.Error("BribelixBatchEvaluationAsyncBackgroundJob: errorRetriesPerDay");
                                 record = await _checkOneBatchControlRecordManager.CreateRecordFailure(args.ConfigBatchControlId, "retries-per-day");
-                                // After this break the outer loop moves on to the next supplier
-                                // rather than stopping, so a later supplier can overwrite record
-                                // and throttlingId.
+                                // The limit holds for every supplier, so the outer loop stops
+                                // after this break.
                                 throttlingId = "retries-per-day";
                                 break;
                             }
@@ -210,16 +208,19 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                         }
                         break;
                     }
+                    if (throttlingId == "retries-per-day")
+                        break;
                 }
                 it.Dispose();
                 // Import from drive runs only if the loop ends without throwing; an exception
-                // skips it, and it is then only logged by the catch below.
+                // skips it, and the catch below records the batch as failed.
                 var nUpdated = await _checkOneManager.ImportFromDrive();
                 Logger.Info($"BribelixBatchEvaluationAsyncBackgroundJob elaborated {limitExecuted} in {(DateTime.UtcNow - startTime).TotalMinutes} minutes. {nUpdated} csv dowloaded");                           
             }
             catch (Exception e)
             {
                 Logger.Error("BribelixBatchEvaluationAsyncBackgroundJob [end]", e);
+                record = await _checkOneBatchControlRecordManager.CreateRecordFailure(args.ConfigBatchControlId, "error");
             }
             var batchControlConfigContext = await _checkOneBatchControlConfigManager
                 .SearchEngine.GetAll()
@@ -234,7 +235,7 @@ namespace Peltafen.Compliance.BribelixModule.Agent
 
             // identificadorSucesso and titulo are always the same text; only titulo is used for
             // the completion notice.
-            string identificadorSucesso = batchControlConfigContext == null ? "cpf {ConfigId:N0}" : batchControlConfigContext.Identifier + " - " + batchControlConfigContext.Name;
+            string identificadorSucesso = batchControlConfigContext == null ? $"cpf {args.ConfigBatchControlId:N0}" : batchControlConfigContext.Identifier + " - " + batchControlConfigContext.Name;
             string titulo = batchControlConfigContext == null ? $"{identificadorSucesso}" : $"{batchControlConfigContext.Identifier} - {batchControlConfigContext.Name}";
             string idLog = args.ConfigBatchControlId.ToString("D");
             // versao is null when no configuration row is found, and it is passed to the templates
@@ -242,7 +243,8 @@ namespace Peltafen.Compliance.BribelixModule.Agent
             string versao = batchControlConfigContext == null ? null : batchControlConfigContext.Version.ToString("D");
 
             // A non-null record means a batch-level failure; retries-per-day may block the setting
-            // instead of closing it, while every other outcome closes it.
+            // instead of closing it, timeout and requirements close it, and an error leaves it
+            // open to run again.
             if (record != null)
             {
                 if (record.FailureReason == "retries-per-day")

@@ -27,6 +27,7 @@ using Abp.Net.Mail;
 using Peltafen.Compliance.People.JsonCustomerFiles;
 using Abp.AutoMapper;
 using Abp.Runtime.Session;
+using Abp.Domain.Entities;
 
 namespace Peltafen.Compliance.BribelixModule.Batch
 {
@@ -84,21 +85,23 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         }
 
         [HttpPost]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix.Tenant.BatchConfig" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix.Tenant.BatchConfig" }, RequireAllPermissions = true)]
         public async Task<CheckOneBatchControlConfigDto> CreateOrUpdateBatchControlConfig(CheckOneBatchControlConfigEditInput input)
         {
             var tenantId = AbpSession.GetTenantId();
 
             var checkOneBatchControlConfig = input.MapTo(new CheckOneBatchControlConfig { TenantId = tenantId });
             CheckOneBatchControlConfig id;
-            // An Id of 0 marks a new config, which is inserted; any other Id replaces the stored
-            // row with the mapped input.
+            // An Id of 0 marks a new config, which is inserted; any other Id replaces the tenant's
+            // stored row with the mapped input, and an Id that names none of its rows is not found.
             if (input.Id == 0L)
             {
                 id = await _bribelixBatchControlConfigRepository.InsertAsync(checkOneBatchControlConfig);
             }
             else
             {
+                if (await _bribelixBatchControlConfigRepository.CountAsync(m => m.Id == input.Id && m.TenantId == tenantId) == 0)
+                    throw new EntityNotFoundException(typeof(CheckOneBatchControlConfig), input.Id);
                 id = await _bribelixBatchControlConfigRepository.UpdateAsync(checkOneBatchControlConfig);
             }
             var checkOneBatchControlConfig2 = id;
@@ -114,8 +117,9 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             var tenantId = AbpSession.GetTenantId();
 
             // Matching on TenantId as well as Id keeps one tenant from deleting another's config.
-            // When nothing matches, the entity passed to DeleteAsync is null.
-            var checkOneBatchControlConfig = await _bribelixBatchControlConfigRepository.FirstOrDefaultAsync(m => m.Id == input.Id && m.TenantId == tenantId);
+            // When nothing matches, the config is reported as not found.
+            var checkOneBatchControlConfig = await _bribelixBatchControlConfigRepository.FirstOrDefaultAsync(m => m.Id == input.Id && m.TenantId == tenantId)
+                ?? throw new EntityNotFoundException(typeof(CheckOneBatchControlConfig), input.Id);
             await this._bribelixBatchControlConfigRepository.DeleteAsync(checkOneBatchControlConfig);
             await CurrentUnitOfWork.SaveChangesAsync();
         }
@@ -133,7 +137,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         }
 
         [HttpPost]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix.Tenant.BatchConfig" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix.Tenant.BatchConfig" }, RequireAllPermissions = true)]
         public async Task LaunchBatchControlProcess(EntityDto input)
         {
             var tenantId = AbpSession.GetTenantId();
@@ -225,9 +229,11 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         public async Task<CheckOneBatchControlConfigGridDto> UpdateBatchControlConfigGrid(CheckOneBatchControlConfigGridDto input)
         {
             var tenantId = AbpSession.GetTenantId();
-            // The lookup is tenant-scoped. ObjectMapper then copies the input onto the tracked
-            // entity, so only fields that appear in the mapping are overwritten.
-            var checkOneBatchControlConfigGrid = await _checkOneBatchControlConfigGridRepository.FirstOrDefaultAsync(m => m.Id == input.Id && m.TenantId == tenantId);
+            // The lookup is tenant-scoped, and a grid of another tenant is not found. ObjectMapper
+            // then copies the input onto the tracked entity, so only fields that appear in the
+            // mapping are overwritten.
+            var checkOneBatchControlConfigGrid = await _checkOneBatchControlConfigGridRepository.FirstOrDefaultAsync(m => m.Id == input.Id && m.TenantId == tenantId)
+                ?? throw new EntityNotFoundException(typeof(CheckOneBatchControlConfigGrid), input.Id);
             var c = ObjectMapper.Map(input, checkOneBatchControlConfigGrid);
             var cdto = await _checkOneBatchControlConfigGridRepository.UpdateAsync(c);
             await CurrentUnitOfWork.SaveChangesAsync();
@@ -303,9 +309,10 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             var tenantId = AbpSession.GetTenantId();
             var bcc = await _bribelixBatchControlConfigRepository.FirstOrDefaultAsync(m => m.Id == input.Id && m.TenantId == tenantId);
             // Takes the first run record for this config, and its SegmentId selects the people
-            // segment. If the config has never been run, bcr is null and this throws.
+            // segment. If the config has never been run, bcr is null and there is no record or
+            // segment to show.
             var bcr = await _bribelixBatchControlRecordRepository.FirstOrDefaultAsync(m => m.BatchControlConfigId == bcc.Id && m.TenantId == tenantId);
-            Peltafen.Compliance.Data.Segments.Segment segment = await this._checkOneRepository.GetSegmentById(tenantId, bcr.SegmentId);
+            Peltafen.Compliance.Data.Segments.Segment segment = await this._checkOneRepository.GetSegmentById(tenantId, bcr?.SegmentId);
 
             var deco = bcc.MapTo<CheckOneBatchControlConfigDto>();
             var dredo = bcr.MapTo<CheckOneBatchControlRecordDetailsDto>();
@@ -372,11 +379,11 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         public async Task<PagedResultDto<CheckOnePersonBatchControlRecordDto>> GetPersonBatchControlRecordsForUIList(CheckOnePersonBatchControlRecordListInput input)
         {
             var tenantId = AbpSession.GetTenantId();
-            // Unlike the other record list, this one ignores SkipCount and MaxResultCount and
-            // returns every person record of the tenant.
+            // The count is every person record of the tenant; the list is the page that
+            // SkipCount and MaxResultCount ask for.
             var queryable = _bribelixPersonBatchControlRecordRepository.GetAll().Where(m => m.TenantId == tenantId);
             var count = await AsyncQueryableExecuter.CountAsync(queryable);
-            var list = await AsyncQueryableExecuter.ToListAsync(from p in queryable
+            var list = await AsyncQueryableExecuter.ToListAsync(from p in queryable.Skip(input.SkipCount).Take(input.MaxResultCount)
                                                                 select p);
             var ret = list.MapTo<List<CheckOnePersonBatchControlRecordDto>>();
             return new PagedResultDto<CheckOnePersonBatchControlRecordDto>(count, ret);

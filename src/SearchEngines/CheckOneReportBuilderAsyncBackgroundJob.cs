@@ -35,9 +35,9 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
 
                     SimpleLogger.LogAsync($"Iniciando Proceso de Informe {args.Identificador}");
                     var entity = await RequestCheckOne(args, settings);
-                    // The built entity is not added to any repository here, so this save only
-                    // persists what the registry lookup or mapping attached to the tracked
-                    // context.
+                    // The save stores the order's registry row and the CheckOne built from the
+                    // provider's reply.
+                    await _dbContext.CheckOnes.AddAsync(entity);
                     var saved = await _dbContext.SaveChangesAsync();
 
                     SimpleLogger.LogAsync($"Terminado Proceso de Informe {entity.Identificador}");
@@ -56,11 +56,12 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
 
         private async Task<ExternalServiceEndpoint> GetBribelixSrc(CheckOneReportBuilderArgs args)
         {
-            // Expects exactly one "BRIBELIX.src" endpoint per tenant; when none exists settings is null
-            // and the password check below throws.
+            // Expects exactly one "BRIBELIX.src" endpoint per tenant; a tenant without one is a
+            // configuration error.
             var settings = await _serviceEndpointRepository.GetAll()
                 .Where(p => p.TenantId == args.TenantId && p.Name == "BRIBELIX.src")
-                .FirstOrDefaultAsync();
+                .FirstOrDefaultAsync()
+                ?? throw new Abp.AbpException($"El tenant {args.TenantId} no tiene el endpoint BRIBELIX.src configurado");
 
             // Password lookup falls through in order: stored value, then the lookup by user name,
             // then a fixed fallback, so the result is never empty.
@@ -79,7 +80,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
             var client = new CheckOneClient(settings.BaseUrl);
             // Only tenant, tax id, obligated subject, user, token, plan and report reference come
             // from the job; every other field is a fixed value sent unchanged on each order.
-            var registry = await CheckOneRegistryService.GetRegistry(new CheckOneBatchControlRecord() { cli_a = args.TenantId.ToString(), cli_df = "", cli_cuit = args.Cuit, cli_r_soc = args.SujetoObligado, cli_use = settings.UserName, file_template = "SAMPLECO", rpt_value = 46, rs_df = "", codigo = args.Token, nov = "", rpt_serie = "A", factura_serie = "", factura_nro = "", std_rep_gen = "SI", caso_nro = "", ctrl_ip = "203.0.113.8", ctrl_usr = "SAMPLECO", ctrl_pc = "host_pc", ctrl_tstamp = "15-07-2025 14:56:55", ctrl_session = "<session-token>", ctrl_appname = "Sampleco_LAFT", batch = "1920_18_24_KYC_SolicitantePersonaJuridica_100_20240825-021255.txt", workflow = "REGULAR", plan = args.Plan, informe_ref = args.Identificador }, _dbContextProvider.GetDbContext());
+            var registry = await CheckOneRegistryService.GetRegistry(new CheckOneBatchControlRecord() { TenantId = args.TenantId, cli_a = args.TenantId.ToString(), cli_df = "", cli_cuit = args.Cuit, cli_r_soc = args.SujetoObligado, cli_use = settings.UserName, file_template = "SAMPLECO", rpt_value = 46, rs_df = "", codigo = args.Token, nov = "", rpt_serie = "A", factura_serie = "", factura_nro = "", std_rep_gen = "SI", caso_nro = "", ctrl_ip = "203.0.113.8", ctrl_usr = "SAMPLECO", ctrl_pc = "host_pc", ctrl_tstamp = "15-07-2025 14:56:55", ctrl_session = "<session-token>", ctrl_appname = "Sampleco_LAFT", batch = "1920_18_24_KYC_SolicitantePersonaJuridica_100_20240825-021255.txt", workflow = "REGULAR", plan = args.Plan, informe_ref = args.Identificador }, _dbContextProvider.GetDbContext());
             var result = await client.CheckOnePost(registry);
             var bribelixResult = new Workflow
             {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Abp.Configuration;
@@ -82,7 +83,7 @@ namespace Peltafen.Compliance.Tests
             AppConfigurations.Configuration["ApiCheckOneBaseUrl"] = limited;
             try
             {
-                var closed = await Batch("20123456789");
+                var closed = await Batch("20123456789", "30712345674");
                 await Run(closed.Config);
                 using (var settings = IocManager.Instance.ResolveAsDisposable<ISettingManager>())
                     await settings.Object.ChangeSettingForApplicationAsync("Compliance.Bribelix.RevalidationQueryAutoInactivateAfterRetriesPerDay", "true");
@@ -97,6 +98,27 @@ namespace Peltafen.Compliance.Tests
                 AppConfigurations.Configuration["ApiCheckOneBaseUrl"] = HostFixture.StandInUrl;
                 using var settings = IocManager.Instance.ResolveAsDisposable<ISettingManager>();
                 await settings.Object.ChangeSettingForApplicationAsync("Compliance.Bribelix.RevalidationQueryAutoInactivateAfterRetriesPerDay", "false");
+            }
+        }
+
+        [Fact]
+        public async Task A_drive_file_that_cannot_be_read_makes_the_batch_failure()
+        {
+            var drive = Directory.CreateTempSubdirectory().FullName;
+            File.CreateSymbolicLink(Path.Combine(Directory.CreateDirectory(Path.Combine(drive, "1")).FullName, "personas.json"), Path.Combine(drive, "borrado.json"));
+            var previous = AppConfigurations.Configuration["DriveFolder"];
+            AppConfigurations.Configuration["DriveFolder"] = drive;
+            try
+            {
+                var (config, _) = await Batch("20123456789");
+                await Run(config);
+
+                await _host.Db(async db => Assert.Equal("error", (await db.CheckOneBatchControlRecords.SingleAsync(r => r.BatchControlConfigId == config)).FailureReason));
+                Assert.Null(await State(config));
+            }
+            finally
+            {
+                AppConfigurations.Configuration["DriveFolder"] = previous;
             }
         }
 

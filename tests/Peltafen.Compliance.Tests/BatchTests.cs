@@ -3,8 +3,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using Abp.BackgroundJobs;
 using Abp.Dependency;
+using Abp.Zero;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json.Linq;
+using Peltafen.Compliance.Authorization.Users;
 using Peltafen.Compliance.BribelixModule.Batch;
 using Peltafen.Compliance.BribelixModule.Entities;
 using Peltafen.Compliance.BribelixModule.SAP;
@@ -39,6 +41,13 @@ namespace Peltafen.Compliance.Tests
             var other = await Add(new CheckOneBatchControlConfig { TenantId = 2, Name = "Ajena" });
             var id = (long)(await Post("CreateOrUpdateBatchControlConfig", new { Id = 0, Name = "Lote A", loads = 3 }))["id"];
             await Post("CreateOrUpdateBatchControlConfig", new { Id = id, Name = "Lote B", loads = 4 });
+            var foreignEdit = await _host.Post(HostFixture.AdminId, Service + "CreateOrUpdateBatchControlConfig", new { other.Id, Name = "Pisada" });
+            await Add(new User { Id = 11, TenantId = HostFixture.TenantId, UserName = "consulta" });
+            await Add(new UserPermissionSetting { TenantId = HostFixture.TenantId, UserId = 11, Name = "Bribelix", IsGranted = true });
+            var withoutBatchConfig = await _host.Post(11, Service + "CreateOrUpdateBatchControlConfig", new { Id = 0, Name = "Lote C" });
+
+            Assert.Equal((404, 403), ((int)foreignEdit.StatusCode, (int)withoutBatchConfig.StatusCode));
+            await _host.Db(async db => Assert.Equal("Ajena", (await db.CheckOneBatchControlConfigs.SingleAsync(c => c.Id == other.Id && c.TenantId == 2)).Name));
 
             Assert.Equal("Lote B", (string)(await Get("GetBatchControlConfigForEdit?Id=" + id))["name"]);
             Assert.Equal(JTokenType.Null, (await Get("GetBatchControlConfigForEdit?Id=" + other.Id)).Type);
@@ -56,7 +65,9 @@ namespace Peltafen.Compliance.Tests
         public async Task Grid_configs_are_updated_duplicated_and_read_from_a_configs_key_list()
         {
             var grid = await Add(new CheckOneBatchControlConfigGrid { TenantId = 1, GridConfig = "X" });
+            var foreign = await Add(new CheckOneBatchControlConfigGrid { TenantId = 2, GridConfig = "Ajena" });
             await Post("UpdateBatchControlConfigGrid", new { grid.Id, GridConfig = "A" });
+            Assert.Equal(404, (int)(await _host.Post(HostFixture.AdminId, Service + "UpdateBatchControlConfigGrid", new { foreign.Id, GridConfig = "Pisada" })).StatusCode);
             var copy = await Post("DuplicateBatchControlConfigGrid", new { grid.Id });
 
             Assert.Equal("A", (string)(await Get("GetBatchControlConfigGrid?gridConfigId=" + grid.Id))["gridConfig"]);
@@ -79,6 +90,7 @@ namespace Peltafen.Compliance.Tests
             var page = await Post("GetBatchControlRecordsForUIList", new { SkipCount = 1, MaxResultCount = 1 });
             var byKeys = await Post("GetBatchControlRecordsForGrid", new { bribelixKeyCollection = new[] { r1.Id.ToString(), " " + r2.Id, foreign.Id.ToString(), "x" }, MaxResultCount = 10 });
             var details = await Get("GetBatchControlConfigForDetails?Id=" + config.Id);
+            var neverRun = await Get("GetBatchControlConfigForDetails?Id=" + (await Add(new CheckOneBatchControlConfig { TenantId = 1, Name = "Sin correr" })).Id);
             var persons = await Post("GetPersonBatchControlRecordsForUIList", new { });
 
             Assert.Single(page["items"]);
@@ -86,6 +98,7 @@ namespace Peltafen.Compliance.Tests
             Assert.Equal(new[] { r1.Id, r2.Id }, byKeys["items"].Select(r => (long)r["id"]));
             Assert.Equal(r1.Id, (long)details["controlRecord"]["id"]);
             Assert.Equal("Persona R", (string)details["peopleCustomerDetails"]["persons"].Single()["name"]);
+            Assert.Equal(("Sin correr", JTokenType.Null), ((string)neverRun["controlConfig"]["name"], neverRun["controlRecord"].Type));
             Assert.DoesNotContain(77L, persons["items"].Select(p => (long)p["personId"]));
         }
 
@@ -105,7 +118,7 @@ namespace Peltafen.Compliance.Tests
         public async Task The_pending_count_covers_only_the_controls_period_and_pending_checks()
         {
             await Add(new CheckOneBatchControlConfig { TenantId = 1, ControlId = 77, Status = Status.Success, StartDate = "2024-01-01 00:00", EndDate = "2024-01-31 00:00" });
-            foreach (var (date, state, control, tenant) in new[] { ("2024-01-10", SapSuscriptionState.Pending, 77L, 1), ("2024-01-31", SapSuscriptionState.Pending, 77L, 1),
+            foreach (var (date, state, control, tenant) in new[] { ("2024-01-10", SapSuscriptionState.Pending, 77L, 1), ("2024-01-31 15:00", SapSuscriptionState.Pending, 77L, 1),
                 ("2024-02-01", SapSuscriptionState.Pending, 77L, 1), ("2024-01-10", SapSuscriptionState.Informed, 77L, 1), ("2024-01-10", SapSuscriptionState.Pending, 78L, 1), ("2024-01-10", SapSuscriptionState.Pending, 77L, 2) })
                 await Add(new CheckOne { TenantId = tenant, BatchDate = DateTime.Parse(date), SapSuscriptionState = state, CheckOneBatchControlConfigId = control });
 

@@ -40,7 +40,7 @@ namespace Peltafen.Compliance.Tests
         public async Task The_grid_gives_only_the_matching_rows_and_their_total()
         {
             var checks = await SeedChecks(900);
-            var filter = new { BranchIds = new[] { 900 }, DateStart = new DateTime(2001, 2, 1), DateEnd = new DateTime(2001, 2, 28), DefaultTransactionNumber = 1 };
+            var filter = new { BranchIds = new[] { 900 }, CheckOriginIds = new int[0], DateStart = new DateTime(2001, 2, 1), DateEnd = new DateTime(2001, 2, 28), DefaultTransactionNumber = 1 };
 
             var result = await HostFixture.Result(await _host.Post(HostFixture.AdminId, Service + "GetInformation", filter));
 
@@ -79,7 +79,7 @@ namespace Peltafen.Compliance.Tests
         public async Task The_export_writes_the_options_the_numbered_rows_and_the_predictor_from_PrI()
         {
             await SeedChecks(930);
-            var filter = new { BranchIds = new[] { 930 }, DateStart = new DateTime(2001, 2, 1), DateEnd = new DateTime(2001, 2, 28), GridConfigKey = "CheckOneGrid" };
+            var filter = new { BranchIds = new[] { 930 }, CheckOriginIds = new int[0], DateStart = new DateTime(2001, 2, 1), DateEnd = new DateTime(2001, 2, 28), GridConfigKey = "CheckOneGrid" };
             var file = await HostFixture.Result(await _host.Post(HostFixture.AdminId, Service + "ExportInformation", filter));
 
             var bytes = await _host.Client(HostFixture.AdminId).GetByteArrayAsync("/File/DownloadTempFile?fileToken=" + (string)file["fileToken"]);

@@ -39,7 +39,7 @@ namespace Peltafen.Compliance.Tests
             Assert.Contains("INF-T1", orders);
             // The endpoint had no password: it took the one the unirest service gives.
             await _host.Db(async db => Assert.Equal("demo-src-password", (await db.ExternalServiceEndpoints.SingleAsync(e => e.TenantId == 1 && e.Name == "BRIBELIX.src")).Password));
-            await _host.Db(async db => Assert.False(await db.CheckOnes.AnyAsync(c => c.Identificador == "INF-T1")));
+            await _host.Db(async db => Assert.Equal(1, (await db.CheckOnes.SingleAsync(c => c.Identificador == "INF-T1")).TenantId));
         }
 
         [Fact]
@@ -47,7 +47,7 @@ namespace Peltafen.Compliance.Tests
         {
             using var job = IocManager.Instance.ResolveAsDisposable<CheckOneReportBuilderAsyncBackgroundJob>();
 
-            await Assert.ThrowsAsync<NullReferenceException>(() => job.Object.ExecuteAsync(Args(7, "INF-T7")));
+            await Assert.ThrowsAsync<Abp.AbpException>(() => job.Object.ExecuteAsync(Args(7, "INF-T7")));
             Assert.DoesNotContain("INF-T7", await new HttpClient().GetStringAsync(HostFixture.StandInUrl + "/standin/orders"));
         }
     }
