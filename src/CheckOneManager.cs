@@ -48,10 +48,10 @@ namespace Peltafen.Compliance.BribelixModule
         /// Pide el informe del documento de la persona. Un informe recibido es Success con el
         /// informe; cada respuesta de error del proveedor da su código.
         /// </summary>
-        internal async Task<CheckOneIndividualResult> GetInformationIndivual(long supplierId, long batchId, string chaveProcess, int attempt)
+        internal async Task<CheckOneIndividualResult> GetInformationIndividual(long supplierId, long batchId, string chaveProcess, int attempt)
         {
             var supplier = await _supplierRepository.GetAsync(supplierId);
-            Logger.Info($"CheckOneManager.GetInformationIndivual: person {supplierId}, batch {batchId}, process {chaveProcess}, attempt {attempt}");
+            Logger.Info($"CheckOneManager.GetInformationIndividual: person {supplierId}, batch {batchId}, process {chaveProcess}, attempt {attempt}");
 
             var login = await _client.LoginAsync();
             string json;

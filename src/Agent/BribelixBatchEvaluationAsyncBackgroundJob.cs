@@ -151,7 +151,7 @@ namespace Peltafen.Compliance.BribelixModule.Agent
 
                             // The attempt number passed is the stored execution count plus one, so
                             // a supplier checked twice before gets 3.
-                            var result = await _checkOneManager.GetInformationIndivual(checkOneId, BribelixBatchEvaluationAsyncBackgroundJob.checkOneBatchId, args.ChaveProcess, personBatchControlRecord.ExecutionCount+1);
+                            var result = await _checkOneManager.GetInformationIndividual(checkOneId, BribelixBatchEvaluationAsyncBackgroundJob.checkOneBatchId, args.ChaveProcess, personBatchControlRecord.ExecutionCount+1);
 
 
                             // Data-not-found is stored as a per-person success tagged
@@ -159,7 +159,7 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                             // failure record is created.
                             if (result.Result == CheckOneResult.StatusCondeDataNotFound)
                             {
-                                await _checkOnePersonBatchControlRecordManager.CreateRecordSucceessfull(checkOneId, args.ConfigBatchControlId, "data-not-found");
+                                await _checkOnePersonBatchControlRecordManager.CreateRecordSuccessful(checkOneId, args.ConfigBatchControlId, "data-not-found");
                                 break;
                             }
 
@@ -197,7 +197,7 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                             {
                                 Logger.Info($"BribelixBatchEvaluationAsyncBackgroundJob:[calling CheckBribelixOne.GetIndivifual - Sucesso]");
 
-                                await _checkOnePersonBatchControlRecordManager.CreateRecordSucceessfull(checkOneId, args.ConfigBatchControlId);
+                                await _checkOnePersonBatchControlRecordManager.CreateRecordSuccessful(checkOneId, args.ConfigBatchControlId);
                                 await _checkOneManager.CreateOrUpdateCheckOne(checkOneId, BribelixBatchEvaluationAsyncBackgroundJob.checkOneBatchId, result.oDocumentChecking, result.oDocumentChecking.nivelici, 
                                                                               args.ChaveProcess, _appFolders.ReportsBribelixMapFolder);
                             }
@@ -259,7 +259,7 @@ namespace Peltafen.Compliance.BribelixModule.Agent
                     string autoInactivateRetriesPerDayValue = await _settingManager.GetSettingValueAsync("Compliance.Bribelix.RevalidationQueryAutoInactivateAfterRetriesPerDay");
                     // A missing or unparsable value counts as false, so by default the setting is
                     // closed rather than blocked.
-                    bool inactivate = bool.TryParse(autoInactivateRetriesPerDayValue, out bool isInactivateReties) ? isInactivateReties : false;
+                    bool inactivate = bool.TryParse(autoInactivateRetriesPerDayValue, out bool isInactivateRetries) ? isInactivateRetries : false;
 		    
                     string hasAnyRecordCancelled = await _settingManager.GetSettingValueAsync("Compliance.HasAnyRevalidationRecordCancelled");
 

@@ -55,7 +55,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             return record;
         }
 
-        public Task CreateRecordSucceessfull(long personId, long configBatchControlId, string reason = null)
+        public Task CreateRecordSuccessful(long personId, long configBatchControlId, string reason = null)
         {
             return SetResult(personId, configBatchControlId, Success, reason);
         }

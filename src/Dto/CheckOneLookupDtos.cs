@@ -1,7 +1,7 @@
 namespace Peltafen.Compliance.BribelixModule.Dto
 {
     /// <summary>
-    /// Answer of the income predictor lookup (PredictorReponse); Error holds the failure text when
+    /// Answer of the income predictor lookup (PredictorResponse); Error holds the failure text when
     /// the lookup did not answer.
     /// </summary>
     public class CheckOnePredictorIngresoDTO
@@ -14,7 +14,7 @@ namespace Peltafen.Compliance.BribelixModule.Dto
     }
 
     /// <summary>
-    /// Answer of the CMI lookup (CMIReponse).
+    /// Answer of the CMI lookup (CMIResponse).
     /// </summary>
     public class CheckOneIngresoComprDTO
     {
@@ -27,7 +27,7 @@ namespace Peltafen.Compliance.BribelixModule.Dto
     }
 
     /// <summary>
-    /// Answer of the BCRA situation lookup (SituacionBCRAReponse).
+    /// Answer of the BCRA situation lookup (SituacionBCRAResponse).
     /// </summary>
     public class CheckOneSitBCRADTO
     {

@@ -8,7 +8,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
     /// These response models keep the external services' lowercase JSON names, so renaming a
     /// property stops its field from binding. Nullable ints allow missing values.
     /// </summary>
-    internal class PredictorReponse
+    internal class PredictorResponse
     {
         public string predictor { get; set; }
         public int? minimo { get; set; }
@@ -21,7 +21,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
     /// <summary>
     /// The categoria value goes with a selected score inside the range from minimo to maximo.
     /// </summary>
-    internal class CMIReponse
+    internal class CMIResponse
     {
         public string cmi { get; set; }
         public string categoria { get; set; }
@@ -35,7 +35,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
     /// <summary>
     /// Holds the situation code with its description; seleccionado may be missing.
     /// </summary>
-    internal class SituacionBCRAReponse
+    internal class SituacionBCRAResponse
     {
         public string situacion { get; set; }
         public string descripcion { get; set; }

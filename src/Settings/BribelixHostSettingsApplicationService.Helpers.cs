@@ -23,7 +23,7 @@ namespace Peltafen.Compliance.BribelixModule.Settings
             await SettingManager.ChangeSettingForApplicationAsync(SettingsManagerList.ExternalServiceEndpoints_BribelixOrganizada_Divorcio_URL, endpoint.OrganizadaDivorcio);
         }
 
-        private async Task UpdaterCamaraChubhubt(ExternalServiceEndpoint endpoint)
+        private async Task UpdaterCamaraChubut(ExternalServiceEndpoint endpoint)
         {
             await SettingManager.ChangeSettingForApplicationAsync(SettingsManagerList.ExternalServiceEndpoints_BribelixCamaraChubut_URL, endpoint.CamaraChubut);
         }

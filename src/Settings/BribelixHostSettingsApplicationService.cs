@@ -54,7 +54,7 @@ namespace Peltafen.Compliance.BribelixModule.Settings
             var organizadaDivorcio = (input.ExternalServiceEndpoints.OrganizadaDivorcio.Contains("webqa")) ? 24 : 48;
             // The same kind of check for this service looks for "webtest" and picks 12 instead of
             // 24 further down.
-            var testCamaraChubhut = input.ExternalServiceEndpoints.CamaraChubut.Contains("webtest");
+            var testCamaraChubut = input.ExternalServiceEndpoints.CamaraChubut.Contains("webtest");
 
             // Endpoints are saved before the triggers are rescheduled, so the new schedules go out
             // with the new URLs in place.
@@ -63,7 +63,7 @@ namespace Peltafen.Compliance.BribelixModule.Settings
                 OrganizadaCheque = input.ExternalServiceEndpoints.OrganizadaCheque,
                 OrganizadaDivorcio = input.ExternalServiceEndpoints.OrganizadaDivorcio
             });
-            await UpdaterCamaraChubhubt(new ExternalServiceEndpoint()
+            await UpdaterCamaraChubut(new ExternalServiceEndpoint()
             {
                CamaraChubut = input.ExternalServiceEndpoints.CamaraChubut
             });
@@ -77,7 +77,7 @@ namespace Peltafen.Compliance.BribelixModule.Settings
                         // The Organizda provider uses only the cheque value; the divorce value is
                         // computed but never passed. Example: a cheque URL with "webqa" gives 24,
                         // a test CamaraChubut URL gives 12, and a non-test one gives 24.
-                        await QuartzTriggersHelper.Update(pt, GetEntityType().AbpUsersId, CalculateIntervalType(pt), pt == ProviderType.Organizda ? organizadaCheque : testCamaraChubhut ? 12 : 24);
+                        await QuartzTriggersHelper.Update(pt, GetEntityType().AbpUsersId, CalculateIntervalType(pt), pt == ProviderType.Organizda ? organizadaCheque : testCamaraChubut ? 12 : 24);
                     }
                     else
                         await QuartzTriggersHelper.Update(pt, GetEntityType().AbpUsersId);

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Peltafen.Compliance.BribelixModule
 {
-    public class AlertSucriptionItemSource : ILocalizableComboboxItemSource
+    public class AlertSuscriptionItemSource : ILocalizableComboboxItemSource
     {
         ICollection<ILocalizableComboboxItem> ILocalizableComboboxItemSource.Items => getItems().ToList();
 
