@@ -91,24 +91,23 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             var tenantId = AbpSession.GetTenantId();
 
             var checkOneBatchControlConfig = input.MapTo(new CheckOneBatchControlConfig { TenantId = tenantId });
-            CheckOneBatchControlConfig id;
+            CheckOneBatchControlConfig savedConfig;
             // An Id of 0 marks a new config, which is inserted; any other Id replaces the tenant's
             // stored row with the mapped input, and an Id that names none of its rows is not found.
             if (input.Id == 0L)
             {
-                id = await _bribelixBatchControlConfigRepository.InsertAsync(checkOneBatchControlConfig);
+                savedConfig = await _bribelixBatchControlConfigRepository.InsertAsync(checkOneBatchControlConfig);
             }
             else
             {
                 if (await _bribelixBatchControlConfigRepository.CountAsync(m => m.Id == input.Id && m.TenantId == tenantId) == 0)
                     throw new EntityNotFoundException(typeof(CheckOneBatchControlConfig), input.Id);
-                id = await _bribelixBatchControlConfigRepository.UpdateAsync(checkOneBatchControlConfig);
+                savedConfig = await _bribelixBatchControlConfigRepository.UpdateAsync(checkOneBatchControlConfig);
             }
-            var checkOneBatchControlConfig2 = id;
             // Changes are saved before mapping so that an inserted entity has its
             // database-generated Id in the returned DTO.
             await CurrentUnitOfWork.SaveChangesAsync();
-            return checkOneBatchControlConfig2.MapTo<CheckOneBatchControlConfigDto>();
+            return savedConfig.MapTo<CheckOneBatchControlConfigDto>();
         }
 
         [HttpPost]
@@ -202,8 +201,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             {
                 bribelixItems = await _bribelixBatchControlConfigRepository.GetAllListAsync(m => m.TenantId == tenantId);
             }
-            var ret = bribelixItems.MapTo<IList<CheckOneBatchControlConfigDto>>();
-            return ret;
+            return bribelixItems.MapTo<IList<CheckOneBatchControlConfigDto>>();
         }
 
         [HttpPost]
@@ -225,7 +223,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
 
 
         [HttpPost]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix" })]
         public async Task<CheckOneBatchControlConfigGridDto> UpdateBatchControlConfigGrid(CheckOneBatchControlConfigGridDto input)
         {
             var tenantId = AbpSession.GetTenantId();
@@ -241,7 +239,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         }
 
         [HttpPost]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix" })]
         public async Task<CheckOneBatchControlConfigGridDto> DuplicateBatchControlConfigGrid(CheckOneBatchControlConfigGridDto input)
         {
             var tenantId = AbpSession.GetTenantId();
@@ -260,7 +258,7 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         }
 
         [HttpGet]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix" })]
         public async Task<CheckOneBatchControlConfigGridDto> GetBatchControlConfigGrid(long gridConfigId)
         {
             var tenantId = AbpSession.GetTenantId();
@@ -270,35 +268,35 @@ namespace Peltafen.Compliance.BribelixModule.Batch
         }
 
         [HttpGet]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix" })]
         public async Task<CheckOneSuscriptionAlertDto> GetAlertBatchEvaluationSuscription(long? controlId)
         {
             // A missing controlId is sent to the subscription check as 0.
-            var id = controlId.HasValue ? controlId.Value : (long)0;
+            var id = controlId.HasValue ? controlId.Value : 0;
             return await _checkOneSuscriptionManager.ContchecksCanControlWithAlertAsync(AbpSession.TenantId, id, "Batch Control");
         }
 
         [HttpGet]
-        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix", "Bribelix" })]
+        [Abp.Authorization.AbpAuthorize(new string[] { "Bribelix" })]
         public CheckOneGridList[] GetConfigGridFromBatchControlConfig(long controlId)
         {
             var tenantId = AbpSession.GetTenantId();
-            using (var unit = CurrentUnitOfWork.DisableFilter(new string[] { "MustHaveTenant" }))
+            using (CurrentUnitOfWork.DisableFilter(new string[] { "MustHaveTenant" }))
             {
-                var cxs = _bribelixBatchControlConfigRepository.FirstOrDefault(m => m.Id == controlId && m.TenantId == tenantId);
+                var config = _bribelixBatchControlConfigRepository.FirstOrDefault(m => m.Id == controlId && m.TenantId == tenantId);
                 // An empty or null grid id list yields no grids; empty segments from a trailing or
                 // doubled ';' are skipped, but a segment that is not a number makes long.Parse
                 // throw.
-                var ids = (cxs.BatchControlConfigGridId ?? "").Split(";");
-                List<CheckOneBatchControlConfigGridDto> crds = new List<CheckOneBatchControlConfigGridDto>();
+                var ids = (config.BatchControlConfigGridId ?? "").Split(";");
+                List<CheckOneBatchControlConfigGridDto> grids = new List<CheckOneBatchControlConfigGridDto>();
                 foreach (var id in ids.Where(x => x != ""))
                 {
                     // Each grid is looked up one query at a time within the tenant. An id that
                     // matches no grid gives a null mapped entry in the list.
-                    var crd = _checkOneBatchControlConfigGridRepository.FirstOrDefault(m => m.Id == long.Parse(id) && m.TenantId == tenantId).MapTo<CheckOneBatchControlConfigGridDto>();
-                    crds.Add(crd);
-                };
-                return GetConfigGridList(crds);
+                    var grid = _checkOneBatchControlConfigGridRepository.FirstOrDefault(m => m.Id == long.Parse(id) && m.TenantId == tenantId).MapTo<CheckOneBatchControlConfigGridDto>();
+                    grids.Add(grid);
+                }
+                return GetConfigGridList(grids);
             }
         }
 
@@ -314,16 +312,15 @@ namespace Peltafen.Compliance.BribelixModule.Batch
             var bcr = await _bribelixBatchControlRecordRepository.FirstOrDefaultAsync(m => m.BatchControlConfigId == bcc.Id && m.TenantId == tenantId);
             Peltafen.Compliance.Data.Segments.Segment segment = await this._checkOneRepository.GetSegmentById(tenantId, bcr?.SegmentId);
 
-            var deco = bcc.MapTo<CheckOneBatchControlConfigDto>();
-            var dredo = bcr.MapTo<CheckOneBatchControlRecordDetailsDto>();
-            var pepo = _checkOneRepository.FillPersonsResults(segment).MapTo<PersonDetailsDto>();
-            var rs = new CheckOneBatchControlDetails()
+            var configDto = bcc.MapTo<CheckOneBatchControlConfigDto>();
+            var recordDto = bcr.MapTo<CheckOneBatchControlRecordDetailsDto>();
+            var peopleDetails = _checkOneRepository.FillPersonsResults(segment).MapTo<PersonDetailsDto>();
+            return new CheckOneBatchControlDetails()
             {
-                controlConfig = deco,
-                controlRecord = dredo,
-                peopleCustomerDetails = pepo
+                controlConfig = configDto,
+                controlRecord = recordDto,
+                peopleCustomerDetails = peopleDetails
             };
-            return rs;
         }
 
 
