@@ -457,7 +457,7 @@ namespace Peltafen.Compliance.BribelixModule
             var items = new List<CheckOnePredictorIngresoDTO>();
             items.Add(data);
 
-            return items.Select(i => (CheckOnePredictorIngresoDTO)i).ToList();
+            return items;
         }
 
         [HttpGet]
@@ -493,7 +493,7 @@ namespace Peltafen.Compliance.BribelixModule
             var items = new List<CheckOneIngresoComprDTO>();
             items.Add(data);
 
-            return items.Select(i => (CheckOneIngresoComprDTO)i).ToList();
+            return items;
         }
 
         [HttpGet]
@@ -528,7 +528,7 @@ namespace Peltafen.Compliance.BribelixModule
             var items = new List<CheckOneSitBCRADTO>();
             items.Add(data);
 
-            return items.Select(i => (CheckOneSitBCRADTO)i).ToList();
+            return items;
         }
 
         #endregion Methods

@@ -1,6 +1,7 @@
 using Abp.Collections.Extensions;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
+using Abp.Runtime.Session;
 using Abp.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore;
 using System;
@@ -16,6 +17,8 @@ using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.EntityFrameworkCore.Repositories;
 using Peltafen.Compliance.Data.Segments;
 using Peltafen.Compliance.Grids;
+using Peltafen.Compliance.People.JsonCustomerFiles;
+using Peltafen.Compliance.People.Suppliers;
 using Peltafen.Compliance.Segments;
 using BribelixFilter = Peltafen.Compliance.BribelixModule.CheckOneDtoFilter;
 
@@ -27,14 +30,14 @@ namespace Peltafen.Compliance.BribelixModule
     /// </summary>
     public class CheckOneRepository : ComplianceRepositoryBase<CheckOne, long>
     {
-        public Abp.Runtime.Session.IAbpSession AbpSession { get; set; }
+        public IAbpSession AbpSession { get; set; }
         public IGridConfigManager GridConfigManager { get; set; }
 
-        public Task<CheckOneGridDto[]> GetGridDataAsync(BribelixFilter filter) => GetCheckOneList(filter, Abp.Runtime.Session.AbpSessionExtensions.GetTenantId(AbpSession));
+        public Task<CheckOneGridDto[]> GetGridDataAsync(BribelixFilter filter) => GetCheckOneList(filter, AbpSession.GetTenantId());
 
         public int GetCount(BribelixFilter filter) => GetGridDataAsync(filter).Result.Select(r => r.TotalCount).FirstOrDefault();
 
-        public Task<DataTable> GetInformationDataTable(CheckOneExportDtoFilter filter) => GetCheckOneExportList(Abp.Runtime.Session.AbpSessionExtensions.GetTenantId(AbpSession), GridConfigManager.GetPrivateConfig(filter.GridConfigKey).Columns, filter);
+        public Task<DataTable> GetInformationDataTable(CheckOneExportDtoFilter filter) => GetCheckOneExportList(AbpSession.GetTenantId(), GridConfigManager.GetPrivateConfig(filter.GridConfigKey).Columns, filter);
 
         /// <summary>
         /// Builds a table whose columns follow the grid configuration sorted by Order; each column
@@ -50,9 +53,8 @@ namespace Peltafen.Compliance.BribelixModule
             foreach (var col in orderedColumns)
             {
                 var nm = col.Name;
-                // "number" maps to decimal, "date" to DateTime, and any other type to string; the
-                // switch result is not used, it only forces the Add call.
-                var addColumn = col.Type switch
+                // "number" maps to decimal, "date" to DateTime, and any other type to string.
+                _ = col.Type switch
                 {
                     "number" => dt.Columns.Add(nm, typeof(decimal)),
                     "date" => dt.Columns.Add(nm, typeof(DateTime)),
@@ -61,7 +63,7 @@ namespace Peltafen.Compliance.BribelixModule
             }
 
             string storedProcedureName = "rpt_checkone_search";
-            using (var cmd = (DbCommand)GetContext().Database.GetDbConnection().CreateCommand())
+            using (var cmd = GetContext().Database.GetDbConnection().CreateCommand())
             {
                 cmd.CommandText = storedProcedureName;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -143,7 +145,7 @@ namespace Peltafen.Compliance.BribelixModule
                     break;
             }
 
-            using (var cmd = (DbCommand)GetContext().Database.GetDbConnection().CreateCommand())
+            using (var cmd = GetContext().Database.GetDbConnection().CreateCommand())
             {
                 cmd.CommandText = storedProcedureName;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -170,7 +172,7 @@ namespace Peltafen.Compliance.BribelixModule
         {
             string storedProcedureName = "rpt_checkone_search";
             List<CheckOneGridDto> items = new List<CheckOneGridDto>();
-            using (var cmd = (DbCommand)GetContext().Database.GetDbConnection().CreateCommand())
+            using (var cmd = GetContext().Database.GetDbConnection().CreateCommand())
             {
                 cmd.CommandText = storedProcedureName;
                 cmd.CommandType = CommandType.StoredProcedure;
@@ -288,8 +290,8 @@ namespace Peltafen.Compliance.BribelixModule
         /// </summary>
         public async Task ProcessJsonStringDatasourceAsync(int tenantId, long fileId, string peopleTypeCode, string peopleCategoryCode, int? segmentId, int pageFrom, int pageTo, string mailAccount, string mailPassword, string mailFrom, Batch.CheckOneBatchControlConfig config)
         {
-            var file = await GetContext().Set<Peltafen.Compliance.People.JsonCustomerFiles.JsonCustomerFile>().FirstAsync(f => f.Id == fileId && f.TenantId == tenantId);
-            var suppliers = GetContext().Set<Peltafen.Compliance.People.Suppliers.Supplier>();
+            var file = await GetContext().Set<JsonCustomerFile>().FirstAsync(f => f.Id == fileId && f.TenantId == tenantId);
+            var suppliers = GetContext().Set<Supplier>();
             var inBatch = await suppliers.Where(s => s.CheckoneBatchControlConfigId == config.Id).Select(s => s.Document).ToListAsync();
             var pages = Newtonsoft.Json.Linq.JArray.Parse(file.Content);
             foreach (var person in pages.Skip(pageFrom - 1).Take(pageTo - pageFrom + 1).SelectMany(p => p))
@@ -298,19 +300,19 @@ namespace Peltafen.Compliance.BribelixModule
                 if (inBatch.Contains(document))
                     continue;
                 inBatch.Add(document);
-                suppliers.Add(new Peltafen.Compliance.People.Suppliers.Supplier { TenantId = tenantId, Name = (string)person["Name"], Document = document, SegmentId = segmentId, CheckoneBatchControlConfigId = config.Id });
+                suppliers.Add(new Supplier { TenantId = tenantId, Name = (string)person["Name"], Document = document, SegmentId = segmentId, CheckoneBatchControlConfigId = config.Id });
             }
         }
 
-        public Task<Peltafen.Compliance.Data.Segments.Segment> GetSegmentById(int tenantId, int? id)
+        public Task<Segment> GetSegmentById(int tenantId, int? id)
         {
-            return GetContext().Set<Peltafen.Compliance.Data.Segments.Segment>().FirstOrDefaultAsync(s => s.TenantId == tenantId && s.Id == id);
+            return GetContext().Set<Segment>().FirstOrDefaultAsync(s => s.TenantId == tenantId && s.Id == id);
         }
 
         /// <summary>
         /// The segment's people (the tenant's suppliers of that segment); null without a segment.
         /// </summary>
-        public PersonDetailsDto FillPersonsResults(Peltafen.Compliance.Data.Segments.Segment segment)
+        public PersonDetailsDto FillPersonsResults(Segment segment)
         {
             if (segment == null)
                 return null;
@@ -318,7 +320,7 @@ namespace Peltafen.Compliance.BribelixModule
             {
                 SegmentId = segment.Id,
                 SegmentName = segment.Name,
-                Persons = GetContext().Set<Peltafen.Compliance.People.Suppliers.Supplier>()
+                Persons = GetContext().Set<Supplier>()
                     .Where(s => s.TenantId == segment.TenantId && s.SegmentId == segment.Id)
                     .Select(s => new PersonDto { Id = s.Id, Name = s.Name, Document = s.Document })
                     .ToList()

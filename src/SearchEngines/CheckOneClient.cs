@@ -30,8 +30,6 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
         public async Task<string> GetDataReferenceAsync(string value, string dataReferenceBlock, string token)
         {
             var methodName = $@"{ClientName}.{nameof(GetDataReferenceAsync)}";
-            var preparationDuration = Stopwatch.StartNew();
-            var preparationDurationPause = default(TimeSpan);
 
             var mediaType = new MediaTypeWithQualityHeaderValue("application/json");
             using (var client = new HttpClient())
@@ -46,15 +44,9 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 var endpointName = $@"dataReference";
                 var endpoint = $@"{this.Settings.BaseUrlWithoutSlash()}/{endpointName}";
 
-                preparationDurationPause = preparationDuration.Elapsed;
                 var gatewayDuration = Stopwatch.StartNew();
-                var gatewayDurationPause = default(TimeSpan);
                 try
                 {
-                    gatewayDurationPause = gatewayDuration.Elapsed;
-
-                    dynamic data = new System.Dynamic.ExpandoObject();
-                    
                     dynamic apiBlock = new System.Dynamic.ExpandoObject();
                     apiBlock.dataValue = value;
                     // Always sent as an empty string alongside the value and block.
@@ -74,7 +66,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                     }
                     else
                     {
-                        var error = true?Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode}):Error.Internal(methodName);
+                        var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode});
                         var errorCollection = ErrorCollection.From(error);
 
                         Report.Error(errorCollection);
@@ -88,7 +80,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 {
                     // The exception thrown here keeps only the error text, not the original
                     // exception.
-                    var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, value = value }) : Error.Internal(methodName);
+                    var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, value = value });
                     var errorCollection = ErrorCollection.From(error);
 
                     Report.Error(errorCollection);
@@ -111,21 +103,15 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
         public async Task<byte[]> DownloadDocumentAsync(string url)
         {
             var methodName = $@"{ClientName}.{nameof(DownloadDocumentAsync)}";
-            var preparationDuration = Stopwatch.StartNew();
-            var preparationDurationPause = default(TimeSpan);
 
             var mediaType = new MediaTypeWithQualityHeaderValue("application/pdf");
             using (var client = new HttpClient())
             {
                 client.BaseAddress = new Uri(this.Settings.BaseUrlWithoutSlash());
 
-                preparationDurationPause = preparationDuration.Elapsed;
                 var gatewayDuration = Stopwatch.StartNew();
-                var gatewayDurationPause = default(TimeSpan);
                 try
                 {
-                    gatewayDurationPause = gatewayDuration.Elapsed;
-
                     HttpResponseMessage response = await client.GetAsync(url);
 
                     if (response.StatusCode == HttpStatusCode.OK)
@@ -134,7 +120,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                     }
                     else
                     {
-                        var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = url, ResponseStatusCode = (int)response.StatusCode }) : Error.Internal(methodName);
+                        var error = Error.Internal(methodName).WithProperties(new { Endpoint = url, ResponseStatusCode = (int)response.StatusCode });
                         var errorCollection = ErrorCollection.From(error);
 
                         Report.Error(errorCollection);
@@ -143,7 +129,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 }
                 catch (global::System.Exception exc)
                 {
-                    var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = url }) : Error.Internal(methodName);
+                    var error = Error.Internal(methodName).WithProperties(new { Endpoint = url });
                     var errorCollection = ErrorCollection.From(error);
 
                     Report.Error(errorCollection);
@@ -166,8 +152,6 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
         public async Task<string> GetReportAsRawJsonAsync(string token, string iddocumento, string plan, bool nse, int? cantElementos, int tenantId, string tenantName)
         {
             var methodName = $@"{ClientName}.{nameof(GetReportAsRawJsonAsync)}";
-            var preparationDuration = Stopwatch.StartNew();
-            var preparationDurationPause = default(TimeSpan);
 
             var mediaType = new MediaTypeWithQualityHeaderValue("application/json");
             using (var client = new HttpClient())
@@ -180,14 +164,10 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 var endpointName = $@"report";
                 var endpoint = $@"{this.Settings.BaseUrlWithoutSlash()}/{endpointName}";
 
-                preparationDurationPause = preparationDuration.Elapsed;
 
                 var gatewayDuration = Stopwatch.StartNew();
-                var gatewayDurationPause = default(TimeSpan);
                 try
                 {
-                    gatewayDurationPause = gatewayDuration.Elapsed;
-
                     APIBlock apiBlock = new APIBlock();
                     var json = JsonConvert.SerializeObject(apiBlock, Formatting.Indented);
                     var stringContent = new StringContent(json, Encoding.UTF8, "application/json");
@@ -217,7 +197,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                     }
                     else
                     {
-                        var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode }) : Error.Internal(methodName);
+                        var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode });
                         var errorCollection = ErrorCollection.From(error);
 
                         Report.Error(errorCollection);
@@ -226,7 +206,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 }
                 catch (global::System.Exception exc)
                 {
-                    var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = endpointName }) : Error.Internal(methodName);
+                    var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName });
                     var errorCollection = ErrorCollection.From(error);
 
                     Report.Error(errorCollection);
@@ -247,8 +227,6 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
         public async Task<BRIBELIXLoginResponse> LoginAsync()
         {
             var methodName = $@"{ClientName}.{nameof(LoginAsync)}";
-            var preparationDuration = Stopwatch.StartNew();
-            var preparationDurationPause = default(TimeSpan);
 
             var mediaType = new MediaTypeWithQualityHeaderValue("application/json");
             using (var client = new HttpClient())
@@ -260,14 +238,9 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 var endpointName = $@"Login";
                 var endpoint = $@"{this.Settings.BaseUrlWithoutSlash()}/{endpointName}";
 
-                preparationDurationPause = preparationDuration.Elapsed;
                 var gatewayDuration = Stopwatch.StartNew();
-                var gatewayDurationPause = default(TimeSpan);
                 try
                 {
-                    gatewayDurationPause = gatewayDuration.Elapsed;
-
-                    dynamic data = new System.Dynamic.ExpandoObject();
                     APILogin aPILogin = new APILogin();
                     // A missing configuration key yields null, which is serialized as a JSON null.
                     aPILogin.identifier = this.Settings.Configurations.GetValue<string>("ApiCheckOneIdentifier");
@@ -290,7 +263,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                         }
                         catch (Exception e)
                         {
-                            var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode }) : Error.Internal(methodName);
+                            var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode });
                             var errorCollection = ErrorCollection.From(error);
 
                             Report.Error(errorCollection);
@@ -299,7 +272,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                     }
                     else
                     {
-                        var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode }) : Error.Internal(methodName);
+                        var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, ResponseStatusCode = (int)response.StatusCode });
                         var errorCollection = ErrorCollection.From(error);
 
                         Report.Error(errorCollection);
@@ -313,7 +286,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                 {
                     // Only the outer catch records the underlying exception message, which it
                     // stores under the property name "test".
-                    var error = true ? Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, test = exc.Message }) : Error.Internal(methodName);
+                    var error = Error.Internal(methodName).WithProperties(new { Endpoint = endpointName, test = exc.Message });
                     var errorCollection = ErrorCollection.From(error);
 
                     Report.Error(errorCollection);

@@ -25,7 +25,7 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
             // Runs in its own non-transactional unit of work with a one-hour timeout, so it
             // neither joins a caller's transaction nor rolls back partial writes on failure.
             using (var unitOfWork = UnitOfWorkManager.Begin(new UnitOfWorkOptions { Scope = TransactionScopeOption.RequiresNew, IsTransactional = false, Timeout = TimeSpan.FromHours(1) }))
-            using (var _dbContext = _dbContextProvider.GetDbContext())
+            using (var dbContext = _dbContextProvider.GetDbContext())
             {
                 try
                 {
@@ -37,8 +37,8 @@ namespace Peltafen.Compliance.BribelixModule.SearchEngines
                     var entity = await RequestCheckOne(args, settings);
                     // The save stores the order's registry row and the CheckOne built from the
                     // provider's reply.
-                    await _dbContext.CheckOnes.AddAsync(entity);
-                    var saved = await _dbContext.SaveChangesAsync();
+                    await dbContext.CheckOnes.AddAsync(entity);
+                    await dbContext.SaveChangesAsync();
 
                     SimpleLogger.LogAsync($"Terminado Proceso de Informe {entity.Identificador}");
 
